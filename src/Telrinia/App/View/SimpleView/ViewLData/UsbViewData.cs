@@ -1,0 +1,56 @@
+using Tiger.bas.NetData;
+using Tiger.global;
+
+namespace WpfApp.View.SimpleView
+{
+    public class UsbViewData : ViewData<UsbViewData>
+    {
+        #region Public Fields
+
+        public NotifyValue<int> chanGain = new NotifyValue<int>();
+        public NotifyValue<bool> IsPlayListEmpty = new NotifyValue<bool>(true);
+        public NotifyValue<bool> IsRecStart = new NotifyValue<bool>();
+        public NotifyValue<bool> Rec = new NotifyValue<bool>(false);
+        public NotifyValue<bool>[] RecordEnabled = new NotifyValue<bool>[32];
+        public NotifyValue<string> RecordName = new NotifyValue<string>();
+        public NotifyValue<string> RecordTime = new NotifyValue<string>();
+        public NotifyValue<uint> RecordValued = new NotifyValue<uint>();
+        public NotifyValue<int> RecStatus = new NotifyValue<int>(0);
+        public NotifyValue<bool> Stop = new NotifyValue<bool>(false);
+        public NotifyValue<int> Toltime = new NotifyValue<int>();
+        public NotifyValue<bool>[] Mix;
+        public NotifyValue<bool>[] UsbMountstatus = new NotifyValue<bool>[32];
+
+        #endregion Public Fields
+
+        #region Public Properties
+
+        public NotifyValue<int> ChanGain { get => chanGain; set => chanGain = value; }
+        
+        #endregion Public Properties
+        
+        public override bool CanPaste(IViewData viewData)
+        {
+            return viewData is OutputViewData;
+        }
+
+        public override void Paste(IViewData viewData)
+        {
+            OutputViewData data = viewData as OutputViewData;
+            if (data == null) return;
+            ChanGain.Max = data.ChanGain.max;
+            ChanGain.min = data.ChanGain.min;
+            ChanGain.Value = data.ChanGain.Value;
+        }
+
+        public override object Clone()
+        {
+            OutputViewData ret = new OutputViewData();
+            if (ChanGain != null)
+            {
+                ret.ChanGain =ChanGain.Clone() as NotifyValue<int>;
+            }
+            return ret;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System.Windows;
+
+namespace WpfApp.Configuration
+{
+    class FormConfig
+    {
+
+      
+    }
+}

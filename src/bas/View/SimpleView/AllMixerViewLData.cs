@@ -1,0 +1,34 @@
+using Tiger.bas.NetData;
+
+namespace WpfApp.View.SimpleView
+{
+    public class AllMixerViewLData : ViewData<AllMixerViewLData>
+    {
+        public NotifyValue<bool>[][] ExtMixer;
+        public NotifyValue<bool>[] ExtBypass = new NotifyValue<bool>[4];
+
+        public NotifyValue<short>[][] Gain;
+        public NotifyValue<int>[] InIndex;
+        public NotifyValue<string>[] InputChanName;
+        public NotifyValue<bool>[][] MixerValues;
+        public NotifyValue<int>[] OutIndex;
+        public NotifyValue<string>[] OutputChanName;
+
+        public override bool CanPaste(IViewData viewData)
+        {
+
+            return viewData is AllMixerViewLData;
+        }
+
+        public override void Paste(IViewData viewData)
+        {
+            return;
+        }
+
+        public override object Clone()
+        {
+            var viewData = new AllMixerViewLData();
+            return viewData;
+        }
+    }
+}
