@@ -1,4 +1,3 @@
-using ParamHelp;
 using System.Collections.Generic;
 using System.Net;
 

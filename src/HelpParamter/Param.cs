@@ -30,8 +30,8 @@ namespace WpfApp.HelpParamter
             INPEQViewData.EqParam.ByPassAll.Value = true;
             EqViewData.EqParam.ByPassAll.Value= true;
 
-            ParamHelp.AddDeviceParameter.InitFilter(INPEQViewData.EqParam.EQFilter);//初始化disable值
-            ParamHelp.AddDeviceParameter.InitFilter(EqViewData.EqParam.EQFilter);
+            AddDeviceParameter.InitFilter(INPEQViewData.EqParam.EQFilter);//初始化disable值
+            AddDeviceParameter.InitFilter(EqViewData.EqParam.EQFilter);
 
             //outputviewData初始化
             OutputViewData.InitParam();

@@ -13,7 +13,7 @@ using WpfApp.Dialog;
 using WpfApp.Configuration;
 using WpfApp.HelpParamter;
 using WpfApp.NetData;
-using WpfApp.NetData.Protocal;
+using static WpfApp.NetData.Protocal;
 using WpfApp.USBLib;
 using WpfApp.View.ViewDataModel;
 using Microsoft.Win32;

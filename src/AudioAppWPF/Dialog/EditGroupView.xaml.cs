@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Tiger.bas.Core.Topo_S;
+using static Tiger.bas.Core.Topo_S;
 using WpfApp.Configuration;
 using WpfApp.CustomControls;
 using WpfApp.Dspdiagram;

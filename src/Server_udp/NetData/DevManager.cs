@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Threading;
 using System.Windows.Threading;
-using Protocal;
+using static WpfApp.NetData.Protocal;
 using Tiger.bas.Core;
 using WpfApp.HelpParamter;
 using WpfApp.Log;

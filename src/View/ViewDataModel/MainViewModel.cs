@@ -5,13 +5,10 @@ using Tiger.bas.NetData;
 using System.ComponentModel;
 using System.Timers;
 using WpfApp.View.SimpleView;
-using WpfApp.NetData.ProtocalBase;
 using WpfApp.HelpParamter;
-using WpfApp.NetData.Protocal;
+using static WpfApp.NetData.Protocal;
 using Tiger.bas.Core;
 using Tiger.bas.Helper;
-using WpfApp.File;
-using WpfApp.Config;
 using Convert = System.Convert;
 
 namespace WpfApp.View.ViewDataModel

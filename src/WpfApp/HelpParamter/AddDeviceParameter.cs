@@ -770,7 +770,7 @@ namespace WpfApp.HelpParamter
         /// 将EQ中滤波器与通道进行关联
         /// </summary>
         /// <param name="EQFilter"></param>
-        public static void InitFilter(List<DspParams.Filter> EQFilter)
+        public static void InitFilter(List<Tiger.bas.DspParams.Filter> EQFilter)
         {
             for (int j = 0; j < EQFilter.Count; j++)
             {

@@ -20,7 +20,7 @@ namespace WpfApp.CustomControls
         public int DeqIndex = 0;                        //当前DEQ的下标
         public string DeqContent { get; set; }          //当前DEQ的显示内容
 
-        private DspParams.DEQFilter _EQFilter = null;          //当前EQ滤波器参数
+        private Tiger.bas.DspParams.DEQFilter _EQFilter = null;          //当前EQ滤波器参数
         private System.Windows.Controls.Button _CurrentButton = null;
         public System.Windows.Controls.Button CurrentButton                             //当前处理的btn
         {
@@ -332,7 +332,7 @@ namespace WpfApp.CustomControls
         /// <summary>
         /// eq参数
         /// </summary>
-        public DspParams.DEQFilter EQFilter
+        public Tiger.bas.DspParams.DEQFilter EQFilter
         {
             get
             {

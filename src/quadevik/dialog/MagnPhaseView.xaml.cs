@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using WpfApp.Dspdiagram;
 using WpfApp.HelpParamter;
-using WpfApp.View.Input;
 
 namespace WpfApp.Dialog {
     /// <summary>

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using WpfApp.Configuration;
 using WpfApp.Dialog;
-using WpfApp.HelpParamter.ParamteEnum;
+using static WpfApp.HelpParamter.ParamteEnum;
 using WpfApp.View.ViewDataModel;
 
 namespace WpfApp.CustomControls

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using WpfApp.Configuration;
 using WpfApp.HelpParamter;
-using WpfApp.NetData.Protocal;
+using static WpfApp.NetData.Protocal;
 using WpfApp.View.ViewDataModel;
 
 namespace WpfApp.Dialog

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.IO;
 using System.Windows.Forms;
 using WpfApp.Configuration;
-using WpfApp.NetData.Protocal;
+using static WpfApp.NetData.Protocal;
 using Tiger.bas.Core;
 using WpfApp.CustomControls;
 using System.Net;

@@ -8,13 +8,10 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
-using TiAgent;
-using TIAuto;
 using WpfApp.Configuration;
 using WpfApp.CustomControls;
 using WpfApp.Dspdiagram;
 using WpfApp.HelpParamter;
-using WpfApp.Tool.tool;
 
 namespace WpfApp.View.SimpleView
 {

@@ -6,11 +6,9 @@ using Tiger.bas;
 using Tiger.bas.Core;
 using Tiger.bas.NetData;
 using WpfApp.Configuration;
-using WpfApp.CustomizedControl;
 using WpfApp.Dialog;
 using WpfApp.HelpParamter;
-using WpfApp.NetData.Protocal;
-using WpfApp.NetData.Protocal.SeriesPara;
+using static WpfApp.NetData.Protocal;
 using WpfApp.View.SimpleView;
 
 namespace WpfApp.View.ViewDataModel

@@ -1,17 +1,12 @@
 using System;
 using System.Net.Sockets;
 using WpfApp.NetData;
-using WpfApp.Tools;
-using WpfApp.HelpClass;
 using WpfApp.View.SimpleView;
 using WpfApp.Configuration;
 using Tiger.bas.Core;
 using Tiger.bas.DspParams;
-using Tiger.gui.Control.Curves.Panel.Enum;
-using Tiger.gui.Control.Drawing;
 using System.ComponentModel;
-using Tiger.bas.Core.Data;
-using WpfApp.NetData.Protocal;
+using static WpfApp.NetData.Protocal;
 using WpfApp.HelpParamter;
 using WpfApp.USBLib;
 

@@ -1,11 +1,9 @@
 using System;
 using WpfApp;
 using WpfApp.HelpParamter;
-using WpfApp.MainView;
-using WpfApp.NetData.Protocal;
+using static WpfApp.NetData.Protocal;
 using WpfApp.View.SimpleView;
-using WpfApp.ViewModel;
-using static Tiger.bas.DspParams;
+using Tiger.bas.DspParams;
 
 namespace WpfApp.View.ViewDataModel
 {

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Tiger.bas.Core.FilterConfig;
-using Tiger.bas.Core.SubDevice;
-using Tiger.bas.Device.Command;
 
 namespace WpfApp.Configuration
 {

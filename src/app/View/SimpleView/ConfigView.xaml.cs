@@ -15,7 +15,7 @@ using WpfApp.Configuration;
 using WpfApp.CustomControls;
 using WpfApp.HelpParamter;
 using WpfApp.NetData;
-using WpfApp.NetData.Protocal;
+using static WpfApp.NetData.Protocal;
 
 namespace WpfApp.View.SimpleView
 {

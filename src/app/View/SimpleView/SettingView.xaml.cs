@@ -10,7 +10,7 @@ using WpfApp.HelpParamter;
 using WpfApp.Dialog;
 using WpfApp.NetData;
 using Tiger.bas.Core;
-using WpfApp.NetData.Protocal;
+using static WpfApp.NetData.Protocal;
 using WpfApp.Configuration;
 
 namespace WpfApp.View.SimpleView

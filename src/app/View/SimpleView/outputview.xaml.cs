@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using WpfApp.Configuration;
 using WpfApp.HelpParamter;
-using WpfApp.TigerDevice;
 
 namespace WpfApp.View.SimpleView
 {

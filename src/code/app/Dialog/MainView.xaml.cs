@@ -16,7 +16,7 @@ using WpfApp.Configuration;
 using WpfApp.CustomControls;
 using WpfApp.HelpParamter;
 using WpfApp.NetData;
-using WpfApp.NetData.Protocal;
+using static WpfApp.NetData.Protocal;
 using WpfApp.USBLib;
 using WpfApp.View.SimpleView;
 using WpfApp.View.ViewDataModel;

@@ -1,5 +1,4 @@
 using Tiger.bas.NetData;
-using Tiger.global;
 
 namespace WpfApp.View.SimpleView
 {

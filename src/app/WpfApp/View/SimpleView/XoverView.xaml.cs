@@ -17,7 +17,7 @@ using WpfApp.Dialog;
 using WpfApp.Dspdiagram;
 using WpfApp.HelpParamter;
 using WpfApp.Log;
-using WpfApp.NetData.Protocal;
+using static WpfApp.NetData.Protocal;
 using static WpfApp.HelpParamter.AddDeviceParameter;
 
 namespace WpfApp.View.SimpleView

@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Net;
 using WpfApp.NetData;
 using Tiger.bas.Core;
-using WpfApp.NetData.Protocal;
+using static WpfApp.NetData.Protocal;
 using WpfApp.HelpParamter;
 using System.Net.Sockets;
 using WpfApp.View.SimpleView;

@@ -10,7 +10,7 @@ using Tiger.bas.Core;
 using WpfApp.Configuration;
 using WpfApp.Dialog;
 using WpfApp.HelpParamter;
-using WpfApp.NetData.Protocal;
+using static WpfApp.NetData.Protocal;
 using WpfApp.View.ViewDataModel;
 
 namespace WpfApp.CustomControls

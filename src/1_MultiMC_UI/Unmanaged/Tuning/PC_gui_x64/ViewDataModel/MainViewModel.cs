@@ -4,15 +4,13 @@ using System.ComponentModel;
 using System.Net;
 using System.Threading;
 using Tiger.bas.Core;
-using Tiger.bas.Message;
 using System.Windows.Forms;
 using Timer = System.Windows.Forms.Timer;
 using WpfApp.Configuration;
 using WpfApp.HelpParamter;
 using WpfApp.NetData;
-using WpfApp.NetData.Protocal;
+using static WpfApp.NetData.Protocal;
 using WpfApp.View.SimpleView;
-using WpfApp.ViewModel.API_V1;
 
 namespace WpfApp.View.ViewDataModel
 {

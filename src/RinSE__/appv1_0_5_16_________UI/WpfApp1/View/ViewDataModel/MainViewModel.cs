@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Tiger.bas.DspParams;
 using WpfApp.HelpParamter;
-using WpfApp.NetData.Protocal;
+using static WpfApp.NetData.Protocal;
 using WpfApp.View.SimpleView;
 using static WpfApp.HelpParamter.ParamteEnum;
 

@@ -1,6 +1,5 @@
 using Tiger.bas;
 using Tiger.bas.NetData;
-using Tiger.global;
 
 namespace WpfApp.View.SimpleView
 {

@@ -5,7 +5,7 @@ using Tiger.bas.Core;
 using Tiger.bas.NetData;
 using System.ComponentModel;
 using WpfApp.HelpParamter;
-using WpfApp.NetData.Protocal;
+using static WpfApp.NetData.Protocal;
 using WpfApp.View.SimpleView;
 using System.IO;
 
