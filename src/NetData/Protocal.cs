@@ -118,6 +118,16 @@ namespace WpfApp.NetData
             public byte IsHaveDante;
         }
 
+        /// <summary>
+        /// 登录结果(user_login_cmd_payload.state)
+        /// </summary>
+        public enum login_status_type
+        {
+            password_passed = 0,
+            password_error = 1,
+            other_user_is_login = 2
+        }
+
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
         public struct system_setup_cmd_payload
         {

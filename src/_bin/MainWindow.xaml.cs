@@ -61,6 +61,7 @@ namespace WpfApp
             this.comb_lang.SelectedIndex = LanguageConfig.LangCode;
             ChangeLanuage();
             DevManager.Run(Dispatcher);
+            UDP.Start(DeviceConfig.SysConfig.DevicePort, DeviceConfig.SysConfig.SearchAddress);
 
         }
         /// <summary>
@@ -253,6 +254,7 @@ namespace WpfApp
                 DevManager._LevelThread = null;
             }
 
+            UDP.Close();
             Environment.Exit(0);
         }
 

@@ -55,6 +55,20 @@ namespace WpfApp.Configuration
 
         public string MainViewConfig { get; set; }
 
+        /// <summary>
+        /// 设备UDP端口
+        /// </summary>
+        public int DevicePort { get; set; } = 6000;
+        /// <summary>
+        /// 搜索设备的广播地址
+        /// </summary>
+        public string SearchAddress { get; set; } = "255.255.255.255";
+        /// <summary>
+        /// USB-HID设备的VID/PID
+        /// </summary>
+        public ushort UsbVendorId { get; set; } = 0x0483;
+        public ushort UsbProductId { get; set; } = 0x5750;
+
         public void ChangeLanuage()
         {
             EventHelper.RaiseNetEvent(LanguageChanged, null, null);
