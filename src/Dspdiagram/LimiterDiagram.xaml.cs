@@ -95,7 +95,7 @@ namespace WpfApp.Dspdiagram
         {
             IsMouseDown = false;
             Cursor = Cursors.Arrow;
-            ReleaseStylusCapture();
+            ReleaseMouseCapture();
             base.OnPreviewMouseLeftButtonUp(e);
         }
         protected override void OnPreviewMouseMove(MouseEventArgs e)

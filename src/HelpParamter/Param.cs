@@ -197,6 +197,15 @@ namespace WpfApp.HelpParamter
             PresetID,
             PresetName,
             SerialNumber,
+            None,
+            UnKnow = None,
+        }
+        //登录用户的权限(user_login_cmd_payload.user_permission)
+        public enum UserType
+        {
+            User,
+            Admin,
+            Technician
         }
 
     }

@@ -44,6 +44,9 @@ namespace WpfApp.NetData
         //是否app显示发送命令log
         public static bool IsShowMsgLog = false;
 
+        //当前设备节点的参数树(会议类设备的视图数据使用)
+        public static DeviceVertex CurrentVertex = new DeviceVertex();
+
         public static void Run(Dispatcher _dispatcher)
         {
             dispatcher = _dispatcher;

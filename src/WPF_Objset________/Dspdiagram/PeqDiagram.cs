@@ -265,7 +265,7 @@ namespace WpfApp.Dspdiagram
         {
             IsMouseDown = false;
             Cursor = Cursors.Arrow;
-            this.ReleaseStylusCapture();
+            this.ReleaseMouseCapture();
             base.OnPreviewMouseLeftButtonUp(e);
             MouseUpSendData?.Invoke(null, null);
         }
@@ -483,7 +483,7 @@ namespace WpfApp.Dspdiagram
             int y0 = (int)GetY(0.0f);
 
 
-            for (int i = 0; i < x1 - x0; i++)
+            for (int i = 0; i < x1 - x0 && i < m_Freq.Length; i++)
             {
                 m_Freq[i] = GetF(x0 + i);
             }
@@ -683,7 +683,7 @@ namespace WpfApp.Dspdiagram
 
             double shelfQ = 0.71;
             double mul = Math.Sqrt(Math.Pow(10.0, gain*0.05));
-            double f_omega = 2*Math.PI*fc/2/fs;
+            double f_omega = 2*Math.PI*fc/fs;
             double omg_c = Math.Sin(f_omega)/(2*shelfQ);
 
             double d1;

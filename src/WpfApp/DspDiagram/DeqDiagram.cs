@@ -164,7 +164,7 @@ namespace WpfApp.Dspdiagram
             var freqMaxSize = (int)GetX(stopFreq);
             {
                 int szCnt = (int)freqMaxSize - freqMinSize;
-                for (int i = 0; i < szCnt; i++)
+                for (int i = 0; i < szCnt && i < freqs.Length; i++)
                 {
                     freqs[i] = GetF(freqMinSize + i);
                 }
@@ -518,7 +518,7 @@ namespace WpfApp.Dspdiagram
             int Y_GDiagrame = (int)GetY(0);
 
             //得到对应x轴的频率分布
-            for (int i = 0; i < high_pos - low_pos; i++)
+            for (int i = 0; i < high_pos - low_pos && i < len; i++)
                 fin[i] = GetF(low_pos + i);
 
             double[] doubles = new double[2];
@@ -609,7 +609,7 @@ namespace WpfApp.Dspdiagram
             float baseGain = gain;
 
             //得到对应x轴的频率分布
-            for (int i = 0; i < high_pos - low_pos; i++)
+            for (int i = 0; i < high_pos - low_pos && i < len; i++)
                 fin[i] = GetF(low_pos + i);
 
             double[] doubles = new double[2];
@@ -834,7 +834,7 @@ namespace WpfApp.Dspdiagram
             double[] shelfCoefs = new double[6];
             double shelfQ = 0.71;
             double dGain = Math.Sqrt(Math.Pow(10, gain * 0.05));
-            double halfOmega = 2.0 * Math.PI * fc / 2.0 / fs;
+            double halfOmega = 2.0 * Math.PI * fc / fs;
             double shelfAlpha = Math.Sin(halfOmega) / (2.0 * shelfQ);
             double hz_cos_omega = 0.0;
             double sqrtGain = 0.0;

@@ -6,7 +6,7 @@ using System.Windows.Media;
 
 namespace WpfApp.Dspdiagram
 {
-    public  class FirBase : UserControl
+    public  class FirBase : BaseDiagram
     {
 
         #region
@@ -14,8 +14,6 @@ namespace WpfApp.Dspdiagram
         public const  double MaxF = 3.69897000433602;
 
         public bool blnBusi;
-        public int graphHeight;
-        public int graphWidth;
 
         /// <summary>
         /// 是否亮色
@@ -59,29 +57,8 @@ namespace WpfApp.Dspdiagram
             }
         }
 
-        private SolidColorBrush markColor = Brushes.White;
-        public SolidColorBrush MarkForeColor
-        {
-            get { return markColor; }
-            set
-            {
-                markColor = value;
-            }
-        }
 
-        private double markFontsize = 10;
-        public double MarkFontsize
-        {
-            get { return markFontsize; }
-            set
-            {
-                markFontsize = value;
-            }
-        }
-
-        public int MinDb = -18;
         public bool isDrawRectBackColor = true;
-        public int MaxDb = 18;
 
         public float GetX(double frequen)
         {
@@ -103,56 +80,7 @@ namespace WpfApp.Dspdiagram
             return (float)-((Y - padding.Top) / graphHeight * (MaxDb - MinDb) + MinDb);
         }
 
-        public FormattedText DrawText(string s)
-        {
-            return new FormattedText(s, new CultureInfo("en-us"), FlowDirection.LeftToRight,
-                        new Typeface(new System.Windows.Media.FontFamily(), FontStyles.Normal, FontWeights.Normal, new FontStretch()), MarkFontsize, MarkForeColor);
-        }
 
-        public FormattedText SetText(string s, double _Fontsize, SolidColorBrush _ForeColor)
-        {
-            return new FormattedText(s, new CultureInfo("en-us"), FlowDirection.LeftToRight,
-                        new Typeface(new System.Windows.Media.FontFamily(), FontStyles.Normal, FontWeights.Normal, new FontStretch()), _Fontsize, _ForeColor);
-        }
-
-        public double MeasureTextWidth(string text)
-        {
-            FormattedText formattedText = new FormattedText(
-            text,
-            System.Globalization.CultureInfo.InvariantCulture,
-            FlowDirection.LeftToRight,
-            new System.Windows.Media.Typeface(""),
-            MarkFontsize,
-            MarkForeColor);
-
-            return formattedText.WidthIncludingTrailingWhitespace;
-        }
-
-        public double MeasureTextHeight()
-        {
-            var typeface = new System.Windows.Media.FontFamily();
-            return Math.Ceiling(MarkFontsize * typeface.LineSpacing);
-        }
-
-        private float[] _verMarkValues = new float[] { -6000f, -5400f, -4800f, -4200f, -3600f, -3000f, -2400f, -1800f, -1200f, -600f, 0f };
-        public float[] VerMarkValues
-        {
-            get { return _verMarkValues; }
-            set
-            {
-                _verMarkValues = value;
-            }
-        }
-
-        private float[] _horMarkValues = new float[] { -6000f, -5400f, -4800f, -4200f, -3600f, -3000f, -2400f, -1800f, -1200f, -600f, 0f };
-        public float[] HorMarkValues
-        {
-            get { return _horMarkValues; }
-            set
-            {
-                _horMarkValues = value;
-            }
-        }
 
 
 

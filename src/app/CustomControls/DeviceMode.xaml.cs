@@ -20,11 +20,13 @@ namespace WpfApp.CustomControls
 
         private void Chk_isCheck_Unchecked(object sender, RoutedEventArgs e)
         {
+            _isChecked = false;
             CheckedChanged?.Invoke(this, null);
         }
 
         private void Chk_isCheck_Checked(object sender, RoutedEventArgs e)
         {
+            _isChecked = true;
             CheckedChanged?.Invoke(this, null);
         }
 

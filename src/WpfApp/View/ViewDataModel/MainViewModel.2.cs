@@ -72,8 +72,8 @@ namespace WpfApp.View.ViewDataModel
 						SetXoverLmtStruckToXover(_crossover_eq_cmd_payload, xoverLmt);
 
 
-						int[] _hpf = AddDeviceParameter.xover_type_list[Convert.ToInt32(command.hpf_type)];
-						int[] _lpf = AddDeviceParameter.xover_type_list[Convert.ToInt32(command.lpf_type)];
+						int[] _hpf = xover_type_list[Convert.ToInt32(command.hpf_type)];
+						int[] _lpf = xover_type_list[Convert.ToInt32(command.lpf_type)];
 						XoverViewDatas[i].XoverParam.HighCorner.FType.Value = _hpf[0];
 						XoverViewDatas[i].XoverParam.HighCorner.FOrder.Value = _hpf[1];
 						XoverViewDatas[i].XoverParam.LowCorner.FType.Value = _lpf[0];
@@ -151,10 +151,10 @@ namespace WpfApp.View.ViewDataModel
 			xoverLmt.HighLowXover.LowCorner.Freq.Value = _crossover_eq_cmd_payload.lpf_freq[0];
 			xoverLmt.MidXover.HighCorner.Freq.Value = _crossover_eq_cmd_payload.lpf_freq[1];
 
-			int[] _hpf_1 = AddDeviceParameter.xover_type_list[_crossover_eq_cmd_payload.hpf_type[0]];
-			int[] _hpf_2 = AddDeviceParameter.xover_type_list[_crossover_eq_cmd_payload.hpf_type[1]];
-			int[] _lpf_1 = AddDeviceParameter.xover_type_list[_crossover_eq_cmd_payload.lpf_type[0]];
-			int[] _lpf_2 = AddDeviceParameter.xover_type_list[_crossover_eq_cmd_payload.lpf_type[1]];
+			int[] _hpf_1 = xover_type_list[_crossover_eq_cmd_payload.hpf_type[0]];
+			int[] _hpf_2 = xover_type_list[_crossover_eq_cmd_payload.hpf_type[1]];
+			int[] _lpf_1 = xover_type_list[_crossover_eq_cmd_payload.lpf_type[0]];
+			int[] _lpf_2 = xover_type_list[_crossover_eq_cmd_payload.lpf_type[1]];
 			xoverLmt.MidXover.LowCorner.FType.Value = _hpf_1[0];
 			xoverLmt.MidXover.LowCorner.FOrder.Value = _hpf_1[1];
 			xoverLmt.HighLowXover.HighCorner.FType.Value = _hpf_2[0];

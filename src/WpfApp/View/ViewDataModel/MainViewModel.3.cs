@@ -62,7 +62,8 @@ namespace WpfApp.View.ViewDataModel
 
         public void RequestDevSerialNumber(ParamteEnum.ConnectFormat connectFormat)
         {
-            byte[] bytes = Tiger.bas.Core.DataPack.ToBytes(new serialNumberCmdData(0));
+            byte[] payload = Tiger.bas.Core.DataPack.ToBytes(new serialNumberCmdData(0));
+            byte[] bytes = GetDataToQueue(msg_cmd_type.request_serialNumber_cmd, payload, Convert.ToUInt16(payload.Length));
             if (connectFormat== ParamteEnum.ConnectFormat.UDP)
             {
                 NetData.UDP.UdpSend(DeviceIP, ref bytes, bytes.Length);

@@ -45,6 +45,7 @@ namespace WpfApp.View.ViewDataModel
                         OnlineTime.Enabled = true;
                         OnlineTime.Start();
                     }
+                    RequestDevSerialNumber(ConnectFormat);
                     break;
                 case (int)NetData.Protocal.login_status_type.password_error:
                     MsgBoxHelper.ShowDialog(LanguageConfig.Login[LanguageConfig.LangCode], LanguageConfig.pwd_error[LanguageConfig.LangCode], true);

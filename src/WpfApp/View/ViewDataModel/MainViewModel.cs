@@ -71,7 +71,7 @@ namespace WpfApp.View.ViewDataModel
                 compressor_.compressor_bypass[index] = (byte)(CompressViewDatas[index].ComParam.Bypass.Value ? 0 : 1);
                 compressor_.compressor_ratio[index] = Convert.ToUInt16(CompressViewDatas[index].ComParam.CRatio.Value);
                 compressor_.compressor_release[index] = CompressViewDatas[index].ComParam.CDecay.Value;
-                compressor_.compressor_threshold[index] = Convert.ToInt16(CompressViewDatas[index].ComParam.CThresHold.Value);
+                compressor_.compressor_threshold[index] = Convert.ToInt16(CompressViewDatas[index].ComParam.CThresHold.Value + 220);
 
                 out_eq_right_cmd_payload[index] = new eq_right_cmd_payload(0);
                 out_eq_right_cmd_payload[index].locked = 0;
@@ -241,7 +241,9 @@ namespace WpfApp.View.ViewDataModel
 
             audio_DB_T.lock_fun_cmd_payload = lock_Fun_Cmd_Payload;
 
-            byte[] buf = new byte[Tiger.bas.Core.DataPack.ToBytes(audio_DB_T).Length - 2];
+            byte[] bytes = Tiger.bas.Core.DataPack.ToBytes(audio_DB_T);
+            byte[] buf = new byte[bytes.Length - 2];
+            Array.ConstrainedCopy(bytes, 0, buf, 0, buf.Length);
 
             audio_DB_T.crc16 = (short)Tiger.bas.Core.DataPack.CalCRC16(buf, Convert.ToUInt16(buf.Length));
 
@@ -315,10 +317,10 @@ namespace WpfApp.View.ViewDataModel
 
             if (fir_file_cmd != null)
             {
-                channelPresetCmd.fir_file_cmd_payload = fir_file_cmd[CurrXoverChnIndex].fir_data;
-                channelPresetCmd.Taps = fir_file_cmd[CurrXoverChnIndex].Taps;
-                Array.ConstrainedCopy(fir_file_cmd[CurrXoverChnIndex].description, 0, channelPresetCmd.fir_description, 0
-                , fir_file_cmd[CurrXoverChnIndex].description.Length > 20 ? 20 : fir_file_cmd[CurrXoverChnIndex].description.Length);
+                channelPresetCmd.fir_file_cmd_payload = fir_file_cmd[chn_index].fir_data;
+                channelPresetCmd.Taps = fir_file_cmd[chn_index].Taps;
+                Array.ConstrainedCopy(fir_file_cmd[chn_index].description, 0, channelPresetCmd.fir_description, 0
+                , fir_file_cmd[chn_index].description.Length > 20 ? 20 : fir_file_cmd[chn_index].description.Length);
             }
 
             var value = InDEQ3ViewDatas[chn_index];

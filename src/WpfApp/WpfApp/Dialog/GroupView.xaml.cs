@@ -298,7 +298,7 @@ namespace WpfApp.Dialog
                     inGroupInputViewData.Clear();
                     foreach (IPAddress ip in GroupParameter.InputChnnGroup.Keys)
                     {
-                        DeviceInfo dev = AddDeviceParameter.DeviceList[ip][ip];
+                        string dev = AddDeviceParameter.DeviceList[ip][ip];
                         bool[] chnn = GroupParameter.InputChnnGroup[ip];
                         for (int i = 0; i < chnn.Length; i++)
                         {
@@ -325,7 +325,7 @@ namespace WpfApp.Dialog
                     outGroupOutputViewData.Clear();
                     foreach (IPAddress ip in GroupParameter.OutputChnnGroup.Keys)
                     {
-                        DeviceInfo dev = AddDeviceParameter.DeviceList[ip][ip];
+                        string dev = AddDeviceParameter.DeviceList[ip][ip];
                         bool[] chnn = GroupParameter.OutputChnnGroup[ip];
                         for (int i = 0; i < chnn.Length; i++)
                         {

@@ -306,7 +306,7 @@ namespace WpfApp.View.SimpleView
         {
             if (e.Key == Key.Return)
             {
-                AddDeviceParameter.GetSliderValue(slider_gain, txt_gain);
+                AddDeviceParameter.GetSliderValue(slider_gain, txt_gain, 1);
             }
         }
 

@@ -5,6 +5,7 @@ using Tiger.bas.Configuration;
 using Tiger.bas.DspParams;
 using Tiger.bas.Manager;
 using Tiger.bas.NetData;
+using WpfApp.NetData;
 using WpfApp.View.SimpleView;
 
 namespace WpfApp.Service

@@ -5,7 +5,7 @@ namespace WpfApp.View.SimpleView
 {
     public enum EViewType
     {
-        In,
+        Ipt,
         Out,
         NotInAndOut,
         CustType1,

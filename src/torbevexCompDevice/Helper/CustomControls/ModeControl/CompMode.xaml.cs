@@ -351,6 +351,8 @@ namespace WpfApp.CustomControls
                     slider_release.Maximum = _CompressViewData.ComParam.CDecay.max;
                     slider_release.Minimum = _CompressViewData.ComParam.CDecay.min;
                     slider_release.Value = _CompressViewData.ComParam.CDecay.Value;
+                    slider_thres.Maximum = _CompressViewData.ComParam.CThresHold.max + 220;
+                    slider_thres.Minimum = _CompressViewData.ComParam.CThresHold.min + 220;
                     slider_thres.Value = _CompressViewData.ComParam.CThresHold.Value+220;
                 }
             }

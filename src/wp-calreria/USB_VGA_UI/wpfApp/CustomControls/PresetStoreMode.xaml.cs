@@ -287,7 +287,7 @@ namespace WpfApp.CustomControls
         bool? isChecked = this.chk_locked.IsChecked;
         if (this.ModeList[this.PresetId].IsLocked || isChecked.Value)
         {
-          if (this.MainViewModel.userType != ParamteEnum.UserType.Technician)
+          if ((ParamteEnum.UserType) this.MainViewModel.userType != ParamteEnum.UserType.Technician)
           {
             MsgBoxHelper.ShowDialog(LanguageConfig.tip[LanguageConfig.LangCode], LanguageConfig.pwd_lim_error[LanguageConfig.LangCode], true);
             return;
@@ -339,7 +339,7 @@ namespace WpfApp.CustomControls
             byte[] stringToByte = AddDeviceParameter.GetEncodingStringToByte(AddDeviceParameter.Encoding_gb2312, strArray[1]);
             Array.ConstrainedCopy((Array) stringToByte, 0, (Array) nameCmdPayload.preset_scene_name, 0, stringToByte.Length > 32 ? 32 : stringToByte.Length);
             this.MainViewModel.presetName = nameCmdPayload;
-            this.MainViewModel.LoadSavePreset(this.PresetId, (byte) 0, (object) null);
+            this.MainViewModel.LoadSavePreset(this.PresetId, (byte) 0, null);
             this.UploadOrSavePreset((object) ParamteEnum.FileTye.UpLoad, (EventArgs) null);
             break;
           case ParamteEnum.PresetControlType.Backup:
@@ -362,7 +362,7 @@ namespace WpfApp.CustomControls
               int loadPresetId = this.loadPresetIdList[index];
               if (this.ModeList.Count > loadPresetId && this.ModeList[loadPresetId].IsLocked)
                 flag = true;
-              if (flag && this.MainViewModel.userType != ParamteEnum.UserType.Technician)
+              if (flag && (ParamteEnum.UserType) this.MainViewModel.userType != ParamteEnum.UserType.Technician)
               {
                 MsgBoxHelper.ShowDialog(LanguageConfig.tip[LanguageConfig.LangCode], LanguageConfig.pwd_lim_error[LanguageConfig.LangCode], true);
                 return;

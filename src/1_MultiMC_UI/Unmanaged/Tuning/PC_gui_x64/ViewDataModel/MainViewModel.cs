@@ -428,47 +428,6 @@ namespace WpfApp.View.ViewDataModel
 
         public lock_fun_cmd_payload lock_Fun_Cmd_Payload { get; set; }
 
-        /// <summary>
-        /// 音频名称
-        /// </summary>
-        public string[] AnalogChnnName
-        {
-            get { return _AnalogChnnName; }
-            set
-            {
-                _AnalogChnnName = value;
-                NotifyChanged(ParamteEnum.ParameterName.AnalogChnnName, "AnalogChnnName");
-                AnalogChnnName_Changed?.Invoke(null, null);
-
-            }
-        }
-
-        /// <summary>
-        /// 输出通道名称
-        /// </summary>
-        public string[] OutputChnnName
-        {
-            get { return _OutputChnnName; }
-            set
-            {
-                _OutputChnnName = value;
-                NotifyChanged(ParamteEnum.ParameterName.OutputChnnName, "OutputChnnName");
-                OutputChnnName_Changed?.Invoke(null, null);
-
-            }
-        }
-
-        /// <summary>
-        /// 当前设备剩余时间
-        /// </summary>
-        public int OffScreenTime
-        {
-            get { return _OffScreenTime; }
-            set { 
-               _OffScreenTime = value;
-                NotifyChanged(ParamteEnum.ParameterName.StandbyTime,"OffScreenTime");
-            }
-        }
 
 
         #endregion

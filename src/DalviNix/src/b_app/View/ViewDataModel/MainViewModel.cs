@@ -281,7 +281,7 @@ namespace WpfApp.View.ViewDataModel
                     xoverLimtData.RmsLimts[j].RMSThresHold.PropertyChanged += XoverLimtData_Lmt_PropertyChanged;
                 }
 
-                InputViewDatas.Add(inputViewData);
+                inputViewDatas.Add(inputViewData);
                 InDelayViewDatas.Add(inDelayViewData);
                 XoverViewDatas.Add(xoverViewData);
                 INPEQViewDatas.Add(inpeqViewData);
@@ -353,7 +353,7 @@ namespace WpfApp.View.ViewDataModel
             bool IsLink = LinkParameter.inputLink[CurrDEQChnIndex] && CurrDEQChnIndex != notifyValue.Index && LinkParameter.inputLink[notifyValue.Index];
             WpfApp.View.SimpleView.InDEQ3ViewData viewData = InDEQ3ViewDatas[IsLink ? notifyValue.Index : CurrDEQChnIndex];
 
-            NetData.Protocal.crossover_mixer_cmd_payload cmd_Payload = new NetData.Protocal.crossover_mixer_cmd_payload(0);
+            NetData.Protocal.deq_parallel_mixer_cmd_payload cmd_Payload = new NetData.Protocal.deq_parallel_mixer_cmd_payload(0);
             cmd_Payload.channel = (byte)viewData.ChanNumber;
             for (int i = 0; i < 3; i++)
             {

@@ -219,7 +219,7 @@ namespace WpfApp.View.ViewDataModel
                 this.XoverViewDatas[i].DelayParam.USec.Value = Convert.ToUInt16(audio_Db_T.mute_gain_phase_delay_cmd_payload.output_delay[i]);
 
                 //压缩器
-                this.CompressViewDatas[i].ComParam.CThresHold.Value = Convert.ToInt32(audio_Db_T.compressor_cmd_payload.compressor_threshold[i]);
+                this.CompressViewDatas[i].ComParam.CThresHold.Value = Convert.ToInt32(audio_Db_T.compressor_cmd_payload.compressor_threshold[i]) - 220;
                 this.CompressViewDatas[i].ComParam.CAttack.Value = Convert.ToUInt16(audio_Db_T.compressor_cmd_payload.compressor_attack[i]);
                 this.CompressViewDatas[i].ComParam.CRatio.Value = Convert.ToInt32(audio_Db_T.compressor_cmd_payload.compressor_ratio[i]);
                 this.CompressViewDatas[i].ComParam.CDecay.Value = Convert.ToUInt16(audio_Db_T.compressor_cmd_payload.compressor_release[i]);
@@ -246,7 +246,8 @@ namespace WpfApp.View.ViewDataModel
                 this.XoverViewDatas[i].LimParam.LThresHold.Value = Convert.ToInt16(audio_Db_T.limiter_cmd_payload.peak_threshold[i]);
                 this.XoverViewDatas[i].LimParam.LRelease.Value = Convert.ToUInt16(audio_Db_T.limiter_cmd_payload.peak_release[i]);
                 this.XoverViewDatas[i].LimParam.Bypass.Value = (Convert.ToInt32(audio_Db_T.limiter_cmd_payload.peak_bypass[i]) == 1 ? true : false);
-                this.XoverViewDatas[i].LimParam.RMSAttack.Value = Convert.ToInt32(audio_Db_T.limiter_cmd_payload.rms_release[i]);
+                this.XoverViewDatas[i].LimParam.RMSAttack.Value = Convert.ToInt32(audio_Db_T.limiter_cmd_payload.rms_attack[i]);
+                this.XoverViewDatas[i].LimParam.RMSRelease.Value = Convert.ToInt32(audio_Db_T.limiter_cmd_payload.rms_release[i]);
                 this.XoverViewDatas[i].LimParam.RMSThresHold.Value = Convert.ToInt32(audio_Db_T.limiter_cmd_payload.rms_threshold[i]);
                 this.XoverViewDatas[i].LimParam.Bypass.Value = (Convert.ToInt32(audio_Db_T.limiter_cmd_payload.peak_bypass[i]) == 1 ? true : false);
                 this.XoverViewDatas[i].LimParam.RMSBypass.Value = (Convert.ToInt32(audio_Db_T.limiter_cmd_payload.rms_bypass[i]) == 1 ? true : false);

@@ -288,7 +288,7 @@ namespace WpfApp.Dspdiagram
             return sections;
         }
 
-        private static int eq(FilterType type, int f0, double g, double q, int fs, double[,] sos)
+        public static int eq(FilterType type, int f0, double g, double q, int fs, double[,] sos)
         {
             double amp = Math.Sqrt(Math.Pow(10.0, g * 0.05));
             double w0 = 6.2831853071795862 * (double)f0 / (double)fs;
