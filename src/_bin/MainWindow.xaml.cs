@@ -130,6 +130,9 @@ namespace WpfApp
             this.btn_mute_view.PreviewMouseLeftButtonDown += Btn_mute_view_PreviewMouseLeftButtonDown;
             this.btn_level_view.PreviewMouseLeftButtonDown += Btn_level_view_PreviewMouseLeftButtonDown;
             this.btn_msg_log.PreviewMouseLeftButtonDown += Btn_msg_log_PreviewMouseLeftButtonDown;
+            this.chk_mode.IsChecked = AddDeviceParameter.IsBright;
+            this.chk_lock.IsChecked = AddDeviceParameter.IsLoackView;
+            this.chk_lock.PreviewMouseLeftButtonDown += ButtonLock_PreviewMouseLeftButtonDown;
             this.chk_mode.Checked += Chk_mode_Changed;
             this.chk_mode.Unchecked += Chk_mode_Changed;
             this.chk_lock.Checked += Chk_mode_Changed;
@@ -147,6 +150,7 @@ namespace WpfApp
             else if (isMode.Equals(this.chk_mode))
             {
                 chk_mode.ToolTip = this.chk_mode.IsChecked.Value ? LanguageConfig.brightMode[LanguageConfig.LangCode] : LanguageConfig.darkMode[LanguageConfig.LangCode];
+                AddDeviceParameter.IsBright = this.chk_mode.IsChecked.Value;
             }
         }
 
@@ -815,7 +819,7 @@ namespace WpfApp
         private void GroupSettingView_GroupSettingResult(object sender, EventArgs e)
         {
             GroupParameter parameter = (GroupParameter)sender;
-            if (parameter.InOrOut == GroupParameter.inOrout.In)
+            if (parameter.InOrOut == GroupParameter.inOrout.None)
             {
                 Dictionary<IPAddress, bool[]> InputChnnGroup = new Dictionary<IPAddress, bool[]>();
                 Dictionary<IPAddress, bool[]> OutputChnnGroup = new Dictionary<IPAddress, bool[]>();

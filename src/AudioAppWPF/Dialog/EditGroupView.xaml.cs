@@ -173,6 +173,8 @@ namespace WpfApp.Dialog
                 bwTextBox[i].Tag = i;
                 qValueTextBox[i].Tag = i;
 
+                typeCombox[i].ItemsSource = AddDeviceParameter.typeName;
+
                 typeCombox[i].Tag = i;
 
                 freqKnob[i].ValueChanged += Freq_ValueChanged;

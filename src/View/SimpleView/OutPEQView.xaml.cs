@@ -163,6 +163,7 @@ namespace WpfApp.View.SimpleView
                 gainTextBox[i].Tag = i;
                 bwTextBox[i].Tag = i;
                 qValueTextBox[i].Tag = i;
+                typeCombox[i].ItemsSource = HelpParamter.AddDeviceParameter.typeName;
                 typeCombox[i].Tag = i;
                 typeCombox[i].FocusVisualStyle = null;
                 freqKnob[i].ValueChanged +=Freq_ValueChanged;
@@ -328,9 +329,9 @@ namespace WpfApp.View.SimpleView
             HelpParamter.AddDeviceParameter.InitFilter(CurrEqViewData.EqParam.EQFilter);
             CurrEqViewData.EqParam.ByPassAll.Value = true;
             CurrEqViewData.EqParam.FlattenAll.Value = false;
-            if (LinkParameter != null && HelpParamter.AddDeviceParameter.IsHaveLink(LinkParameter.inputLink).Count > 1)
+            if (LinkParameter != null && HelpParamter.AddDeviceParameter.IsHaveLink(LinkParameter.outputLink).Count > 1)
             {
-                if (LinkParameter.inputLink[Chnindex] == true)
+                if (LinkParameter.outputLink[Chnindex] == true)
                 {
                     for (var i = 0; i < LinkParameter.outputLink.Count; i++)
                     {

@@ -70,6 +70,11 @@ namespace WpfApp.Dspdiagram
 
         // 上下2点灰色控制点半径
         protected int SidePointRadius = 4;
+
+        /// <summary>
+        /// 滤波器类型(协议类型字节 0~11) 对应 UpdatePoints 的曲线类型：0钟形 6全通 8高通 9低通 10低架 11高架
+        /// </summary>
+        private static readonly byte[] CurveType = { 10, 0, 9, 9, 9, 9, 11, 8, 8, 8, 8, 6 };
         public NotifyValue<bool> ParamByPassAll;
         public NotifyValue<bool> GroupByPassAll = new NotifyValue<bool>(false, true, true);
         protected int TickCount;
@@ -512,7 +517,7 @@ namespace WpfApp.Dspdiagram
                     // if Bypass all is applied the final diag will be flat
                     input[1] = FilterParamList[i].ByPass.Value ? 0 : 1;
                     // setup coefficients of filter i
-                    if (FilterParamList[i].SubType.Value == 0)
+                    if (CurveType[(int)FilterParamList[i].SubType.Value] == 0)
                     {
                         if (FilterParamList[i].ByPass.Value == false && _peqParam.ByPassAll.Value)
                         {
@@ -529,13 +534,13 @@ namespace WpfApp.Dspdiagram
                             UpdatePoints(FilterParamList[i].Freq.Value/10.0, // freq
                                 gain, // gain factor
                                 FilterParamList[i].Q_Value.Value/10000d,
-                                m_Freq, ref m_SumModul, ref m_SumPhase, (byte)FilterParamList[i].SubType.Value);
+                                m_Freq, ref m_SumModul, ref m_SumPhase, CurveType[(int)FilterParamList[i].SubType.Value]);
                         }
                     }
 
                     if (GroupFilterList != null && GroupFilterList.Count > 0)
                     {
-                        if (GroupFilterList[i].SubType.Value == 0)
+                        if (CurveType[(int)GroupFilterList[i].SubType.Value] == 0)
                         {
                             if (IsDrawGroup && GroupFilterList.Count > 0 &&
                                 GroupFilterList[i].ByPass.Value == false && GroupByPassAll.Value)
@@ -560,7 +565,7 @@ namespace WpfApp.Dspdiagram
                                 UpdatePoints(GroupFilterList[i].Freq.Value/10.0, // freq
                                     groupGain, // gain factor
                                     GroupFilterList[i].Q_Value.Value/10000d,
-                                    m_Freq, ref m_SumModul, ref m_SumPhase, (byte)GroupFilterList[i].SubType.Value);
+                                    m_Freq, ref m_SumModul, ref m_SumPhase, CurveType[(int)GroupFilterList[i].SubType.Value]);
                             }
                         }
                     }

@@ -254,6 +254,12 @@ namespace WpfApp.HelpParamter
                                                                  Topo_S.EqFilterType.HighPassBw,
                                                                  Topo_S.EqFilterType.HighPassLR,
                                                                  Topo_S.EqFilterType.All};
+
+        /// <summary>
+        /// 滤波器类型名称(与 typeVal 顺序一致，EQ类型下拉框的选项)
+        /// </summary>
+        public static readonly string[] typeName = { "Low Shelf", "Peak", "LP Crossover", "LP Bessel", "LP Butterworth", "LP Linkwitz-Riley",
+                                                     "High Shelf", "HP Crossover", "HP Bessel", "HP Butterworth", "HP Linkwitz-Riley", "All Pass" };
        
 
 

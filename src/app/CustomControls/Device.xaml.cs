@@ -25,6 +25,7 @@ namespace WpfApp.CustomControls
             InitializeComponent();
             this.MouseDoubleClick += new MouseButtonEventHandler(Device_MouseDoubleClick);
             this.btn_close.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(Btn_close_PreviewMouseLeftButtonDown);
+            this.chk_connect_format.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(Chk_connect_format_PreviewMouseLeftButtonDown);
             WpfApp.HelpParamter.AddDeviceParameter.RemoveAllDevice += new EventHandler(AddDeviceParameter_RemoveAllDevice);
         }
 
@@ -76,6 +77,15 @@ namespace WpfApp.CustomControls
 
             if (WpfApp.Dialog.MsgBoxHelper.ShowDialog(LanguageConfig.tip[LanguageConfig.LangCode], LanguageConfig.isRemoveDev[LanguageConfig.LangCode] + MainViewModel.DeviceName + "(" + (isUSB ? "USB" : MainViewModel.DeviceIP.ToString()) + ")?", true))
             {
+                if (MainViewModel.IsOnline)
+                {
+                    MainViewModel.DisconnectDevice();
+                }
+                if (isUSB)
+                {
+                    AddDeviceParameter.USB_NET_IP = null;
+                    DevManager.USB_IP = null;
+                }
                 MainViewModel.StopHeartTime();
                 MainViewModel.IsOnline = false;
                 RemoveDevice?.Invoke(this, null);
@@ -84,16 +94,6 @@ namespace WpfApp.CustomControls
             else
             {
                 RemoveDevice?.Invoke(null, null);
-            }
-
-            if (MainViewModel.IsOnline)
-            {
-                MainViewModel.DisconnectDevice();
-            }
-            if (isUSB)
-            {
-                AddDeviceParameter.USB_NET_IP = null;
-                DevManager.USB_IP = null;
             }
         }
 
@@ -139,6 +139,15 @@ namespace WpfApp.CustomControls
 
 
                 }
+            }
+        }
+
+        private void Chk_connect_format_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            e.Handled = true;
+            if (MsgBoxHelper.GetConnectViewResult(MainViewModel))
+            {
+                MainViewModel.SetConnectFormat?.Invoke(null, null);
             }
         }
 

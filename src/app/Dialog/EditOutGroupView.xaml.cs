@@ -170,6 +170,7 @@ namespace WpfApp.Dialog
                 gainTextBox[i].Tag = i;
                 bwTextBox[i].Tag = i;
                 qValueTextBox[i].Tag = i;
+                typeCombox[i].ItemsSource = AddDeviceParameter.typeName;
                 typeCombox[i].Tag = i;
                 freqKnob[i].ValueChanged += Freq_ValueChanged;
                 gainKnob[i].ValueChanged += Gain_ValueChanged;

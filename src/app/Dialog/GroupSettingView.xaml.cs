@@ -116,7 +116,7 @@ namespace WpfApp.Dialog
             this.chk_out_xoverHFreq.Content = LanguageConfig.Hfreq[LanguageConfig.LangCode];
             this.chk_out_xoverLTypeRaito.Content = LanguageConfig.LType[LanguageConfig.LangCode] +
                 "/" + LanguageConfig.Ratio[LanguageConfig.LangCode];
-            this.chk_out_xoverLFreq.Content = LanguageConfig.LType[LanguageConfig.LangCode];
+            this.chk_out_xoverLFreq.Content = LanguageConfig.Lfreq[LanguageConfig.LangCode];
             this.lbl_input.Content = LanguageConfig.Input[LanguageConfig.LangCode];
             this.lbl_in_eq.Content = LanguageConfig.INPEQ[LanguageConfig.LangCode];
         }

@@ -75,7 +75,7 @@ namespace WpfApp.Configuration
         {
             get
             {
-                return CurrentCompanyConfig.CompanyInfos.FirstOrDefault(c => c.LanguageCode == SysConfig.Language);
+                return CurrentCompanyConfig.CompanyInfos.FirstOrDefault(c => c.LanguageCode == SysConfig.Language) ?? CurrentCompanyConfig.CompanyInfos.FirstOrDefault();
             }
         }
         public static CompanyConfig CurrentCompanyConfig { get; }

@@ -501,6 +501,8 @@ namespace WpfApp.View.SimpleView
         {
             for (int i = 0; i < inputViewDatas.Count; i++)
             {
+                inputViews[i].ChnIndex = i;
+                outputViews[i].ChnIndex = i;
                 inputViews[i].LinkParameter = LinkParameter;
                 inputViews[i].IP = IP;
                 inputViews[i].GroupParameter = InputGroupParameter;

@@ -120,6 +120,9 @@ namespace WpfApp.View.SimpleView
                     _OutputViewData.Mute.PropertyChanged -= Mute_PropertyChanged;
                     _OutputViewData.Invert_disable.PropertyChanged -= Invert_PropertyChanged;
                     _OutputViewData.MeterValue.PropertyChanged -= MeterValue_PropertyChanged;
+                    _OutputViewData.RMSLimit.PropertyChanged -= RMSLimit_PropertyChanged;
+                    _OutputViewData.PeakLimit.PropertyChanged -= PeakLimit_PropertyChanged;
+                    _OutputViewData.Clip.PropertyChanged -= Clip_PropertyChanged;
 
                     slider_gain.Maximum = _OutputViewData.ChanGain.max;
                     slider_gain.Minimum = _OutputViewData.ChanGain.min;
@@ -134,6 +137,9 @@ namespace WpfApp.View.SimpleView
                     _OutputViewData.Mute.PropertyChanged += Mute_PropertyChanged;
                     _OutputViewData.Invert_disable.PropertyChanged += Invert_PropertyChanged;
                     _OutputViewData.MeterValue.PropertyChanged += MeterValue_PropertyChanged;
+                    _OutputViewData.RMSLimit.PropertyChanged += RMSLimit_PropertyChanged;
+                    _OutputViewData.PeakLimit.PropertyChanged += PeakLimit_PropertyChanged;
+                    _OutputViewData.Clip.PropertyChanged += Clip_PropertyChanged;
                 }
             }
         }

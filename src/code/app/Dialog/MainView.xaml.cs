@@ -1458,7 +1458,7 @@ namespace WpfApp.Dialog
                     for (int i = 0; i < 4; i++)
                     {
                         this.configView.Default_Input[i] = MainViewModel.IsOnline;
-                        this.configView.Default_Input[i] = MainViewModel.IsOnline;
+                        this.configView.Default_Output[i] = MainViewModel.IsOnline;
                     }
                     lbl_connect.Content = !MainViewModel.IsOnline ?
                         LanguageConfig.tip_conn[LanguageConfig.LangCode] : LanguageConfig.tip_disconn[LanguageConfig.LangCode];
@@ -1512,6 +1512,9 @@ namespace WpfApp.Dialog
                     this.outEqView.IP = this._MainViewModel.DeviceIP;
                     this.inEqView.IP = this._MainViewModel.DeviceIP;
                     this.compView.IP = this._MainViewModel.DeviceIP;
+                    this.compView.CompressViewDatas = this._MainViewModel.CompressViewDatas;
+                    this.dynaMicEQ.IP = this._MainViewModel.DeviceIP;
+                    this.xoverLimiter.IP = this._MainViewModel.DeviceIP;
                     this.setView.IP = this._MainViewModel.DeviceIP;
                     this.presetMode.IP = MainViewModel.DeviceIP;
                     break;

@@ -113,6 +113,8 @@ namespace WpfApp.View.SimpleView
                 bwTextBox[i].Tag = i;
                 qValueTextBox[i].Tag = i;
 
+                typeCombox[i].ItemsSource = AddDeviceParameter.typeName;
+
                 typeCombox[i].Tag = i;
                 typeCombox[i].FocusVisualStyle = null;
                 freqKnob[i].InitTurnKnob(knobTag);

@@ -183,6 +183,8 @@ namespace WpfApp.View.SimpleView
                     _InputViewData.Mute.PropertyChanged -= Mute_PropertyChanged;
                     _InputViewData.Invert.PropertyChanged -= Invert_PropertyChanged;
                     _InputViewData.MeterValue.PropertyChanged -= MeterValue_PropertyChanged;
+                    _InputViewData.CompState.PropertyChanged -= CompState_PropertyChanged;
+                    _InputViewData.Clip.PropertyChanged -= Clip_PropertyChanged;
                     slider_gain.Maximum = _InputViewData.ChanGain.max;
                     slider_gain.Minimum = _InputViewData.ChanGain.min;
                     slider_gain.Value = _InputViewData.ChanGain.Value;
@@ -198,6 +200,8 @@ namespace WpfApp.View.SimpleView
                     _InputViewData.Mute.PropertyChanged += Mute_PropertyChanged;
                     _InputViewData.Invert.PropertyChanged += Invert_PropertyChanged;
                     _InputViewData.MeterValue.PropertyChanged += MeterValue_PropertyChanged;
+                    _InputViewData.CompState.PropertyChanged += CompState_PropertyChanged;
+                    _InputViewData.Clip.PropertyChanged += Clip_PropertyChanged;
                 }
             }
 

@@ -160,7 +160,8 @@ namespace WpfApp.CustomControls
       sceneNameCmdPayload.scene_id = Convert.ToByte(this.PresetId);
       sceneNameCmdPayload.locked = Convert.ToByte(this.ModeList[this.PresetId].IsLocked ? 1 : 0);
       string[] strArray = this.ModeList[this.PresetId].MyContent.ToString().Split(':');
-      sceneNameCmdPayload.preset_scene_name = AddDeviceParameter.GetEncodingStringToByte(AddDeviceParameter.Encoding_gb2312, strArray[1].Trim());
+      byte[] nameBytes = AddDeviceParameter.GetEncodingStringToByte(AddDeviceParameter.Encoding_gb2312, strArray[1].Trim());
+      Array.ConstrainedCopy((Array) nameBytes, 0, (Array) sceneNameCmdPayload.preset_scene_name, 0, nameBytes.Length > 32 ? 32 : nameBytes.Length);
       this.MainViewModel.presetName = sceneNameCmdPayload;
     }
 
