@@ -232,39 +232,82 @@ namespace DspDevice
             }
         }
 
+        // 出厂参数：EQ各段为峰值滤波(1倍频程)，分频器关闭，动态处理器旁路
         private static SortedDictionary<string, byte[]> Defaults()
         {
             SortedDictionary<string, byte[]> list = new SortedDictionary<string, byte[]>();
-            void Add(msg_cmd_type cmd, Type type, byte channel = 0, byte seg = 0)
+            void Add(msg_cmd_type cmd, object payload)
             {
-                byte[] p = new byte[Marshal.SizeOf(type)];
-                p[0] = channel;
-                if (p.Length > 1) p[1] = seg;
+                byte[] p = payload.ToBytes();
                 list[Key(cmd, p)] = p;
             }
-            Add(msg_cmd_type.system_setup_cmd, typeof(system_setup_cmd_payload));
-            Add(msg_cmd_type.mute_gain_phase_delay_cmd, typeof(mute_gain_phase_delay_cmd_payload));
-            Add(msg_cmd_type.matrix_route_cmd, typeof(matrix_route_cmd_payload));
-            Add(msg_cmd_type.limiter_cmd, typeof(limiter_cmd_payload));
-            Add(msg_cmd_type.compressor_cmd, typeof(compressor_cmd_payload));
-            Add(msg_cmd_type.xover_cmd, typeof(xover_cmd_payload));
-            Add(msg_cmd_type.link_channel_cmd, typeof(link_channel_cmd_payload));
-            Add(msg_cmd_type.signal_generator_cmd, typeof(signal_generator_cmd_payload));
+            uint[] freqs = { 310, 620, 1250, 2500, 5000, 10000, 20000, 40000, 80000, 160000 };
+            Add(msg_cmd_type.system_setup_cmd, new system_setup_cmd_payload());
+            Add(msg_cmd_type.mute_gain_phase_delay_cmd, new mute_gain_phase_delay_cmd_payload(0));
+            Add(msg_cmd_type.matrix_route_cmd, new matrix_route_cmd_payload(0));
+            Add(msg_cmd_type.link_channel_cmd, new link_channel_cmd_payload(0));
+            Add(msg_cmd_type.signal_generator_cmd, new signal_generator_cmd_payload(0));
+            compressor_cmd_payload comp = new compressor_cmd_payload(0);
+            limiter_cmd_payload lim = new limiter_cmd_payload(0);
+            xover_cmd_payload xover = new xover_cmd_payload(0);
             for (byte ch = 0; ch < 4; ch++)
             {
-                Add(msg_cmd_type.input_eq_left_cmd, typeof(eq_left_cmd_payload), ch);
-                Add(msg_cmd_type.input_eq_right_cmd, typeof(eq_right_cmd_payload), ch);
+                comp.compressor_threshold[ch] = 220;
+                comp.compressor_ratio[ch] = 10;
+                comp.compressor_attack[ch] = 10;
+                comp.compressor_release[ch] = 100;
+                comp.compressor_bypass[ch] = 1;
+                lim.peak_release[ch] = 100;
+                lim.rms_attack[ch] = 10;
+                lim.rms_release[ch] = 500;
+                lim.peak_bypass[ch] = lim.rms_bypass[ch] = 1;
+                xover.hpf_freq[ch] = 200;
+                xover.lpf_freq[ch] = 200000;
                 for (byte seg = 0; seg < 2; seg++)
                 {
-                    Add(msg_cmd_type.output_eq_left_cmd, typeof(eq_left_cmd_payload), ch, seg);
-                    Add(msg_cmd_type.output_eq_right_cmd, typeof(eq_right_cmd_payload), ch, seg);
+                    eq_left_cmd_payload left = new eq_left_cmd_payload(0) { channel = ch, seg_index = seg, all_bypass = 1 };
+                    eq_right_cmd_payload right = new eq_right_cmd_payload(0) { channel = ch, seg_index = seg };
+                    for (int i = 0; i < 8 && seg * 8 + i < freqs.Length; i++)
+                    {
+                        left.etype[i] = 1;
+                        left.bw[i] = 100;
+                        right.freq[i] = freqs[seg * 8 + i];
+                    }
+                    if (seg == 0)
+                    {
+                        Add(msg_cmd_type.input_eq_left_cmd, left);
+                        Add(msg_cmd_type.input_eq_right_cmd, right);
+                    }
+                    Add(msg_cmd_type.output_eq_left_cmd, left);
+                    Add(msg_cmd_type.output_eq_right_cmd, right);
                 }
-                Add(msg_cmd_type.dynamic_eq_cmd, typeof(dynamic_eq_cmd_payload), ch);
-                Add(msg_cmd_type.crossover_eq_cmd, typeof(crossover_eq_cmd_payload), ch);
-                Add(msg_cmd_type.crossover_limiter_cmd, typeof(crossover_limiter_cmd_payload), ch);
-                Add(msg_cmd_type.deq_parallel_mixer_cmd, typeof(deq_parallel_mixer_cmd_payload), ch);
-                Add(msg_cmd_type.crossover_mixer_cmd, typeof(crossover_mixer_cmd_payload), ch);
+                dynamic_eq_cmd_payload deq = new dynamic_eq_cmd_payload(0) { channel = ch };
+                crossover_eq_cmd_payload cross = new crossover_eq_cmd_payload(0) { channel = ch };
+                crossover_limiter_cmd_payload crossLim = new crossover_limiter_cmd_payload(0) { channel = ch };
+                for (int i = 0; i < 3; i++)
+                {
+                    deq.freq[i] = freqs[2 + 2 * i];
+                    deq.q_value[i] = 141;
+                    deq.ratio[i] = 10;
+                    deq.attack[i] = 10;
+                    deq.release[i] = 100;
+                    deq.bypass[i] = 1;
+                    crossLim.peak_release[i] = 100;
+                    crossLim.rms_attack[i] = 10;
+                    crossLim.rms_release[i] = 500;
+                    crossLim.peak_bypass[i] = crossLim.rms_bypass[i] = 1;
+                }
+                cross.lpf_freq = new uint[] { 2500, 40000 };
+                cross.hpf_freq = new uint[] { 2500, 40000 };
+                Add(msg_cmd_type.dynamic_eq_cmd, deq);
+                Add(msg_cmd_type.crossover_eq_cmd, cross);
+                Add(msg_cmd_type.crossover_limiter_cmd, crossLim);
+                Add(msg_cmd_type.deq_parallel_mixer_cmd, new deq_parallel_mixer_cmd_payload(0) { channel = ch });
+                Add(msg_cmd_type.crossover_mixer_cmd, new crossover_mixer_cmd_payload(0) { channel = ch });
             }
+            Add(msg_cmd_type.compressor_cmd, comp);
+            Add(msg_cmd_type.limiter_cmd, lim);
+            Add(msg_cmd_type.xover_cmd, xover);
             return list;
         }
 

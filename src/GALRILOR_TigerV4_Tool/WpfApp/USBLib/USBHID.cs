@@ -79,12 +79,12 @@ namespace WpfApp.USBLib
         public bool OpenUSBHid(string devicePath)
         {
             Close();
-            SafeFileHandle handle = HIDAPI.CreateFile(devicePath, HIDAPI.GENERIC_READ | HIDAPI.GENERIC_WRITE, HIDAPI.FILE_SHARE_READ_WRITE, IntPtr.Zero, HIDAPI.OPEN_EXISTING, 0, IntPtr.Zero);
+            SafeFileHandle handle = HIDAPI.CreateFile(devicePath, HIDAPI.GENERIC_READ | HIDAPI.GENERIC_WRITE, HIDAPI.FILE_SHARE_READ_WRITE, IntPtr.Zero, HIDAPI.OPEN_EXISTING, HIDAPI.FILE_FLAG_OVERLAPPED, IntPtr.Zero);
             if (handle.IsInvalid)
             {
                 return false;
             }
-            hidDevice = new FileStream(handle, FileAccess.ReadWrite, ReportLength, false);
+            hidDevice = new FileStream(handle, FileAccess.ReadWrite, ReportLength, true);
             _readThread = new Thread(ReadProc)
             {
                 Name = "UsbReadThread",
