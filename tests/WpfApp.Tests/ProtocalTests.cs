@@ -2,6 +2,9 @@ using System.Runtime.InteropServices;
 using WpfApp.NetData;
 using Xunit;
 
+// Mono loads assemblies unreliably from tests running in parallel: run them one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace WpfApp.Tests
 {
     public class ProtocalTests
