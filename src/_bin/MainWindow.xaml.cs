@@ -1011,6 +1011,10 @@ namespace WpfApp
 
         private void Device_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
+            if (AddDeviceParameter.IsLoackView)
+            {
+                return;
+            }
             IsMouseDown = true;
             mousePoint = e.GetPosition(canvas_bg);
             mouseCtrl = sender;
