@@ -144,6 +144,19 @@ namespace WpfApp.Tests
             Assert.True(mixerCopy.MixMatrix[2, 5].Value);
             Assert.False(mixerCopy.MixMatrix[5, 2].Value);
         }
+
+        [Fact]
+        public void FilterKeepsQAndBandwidthInStep()
+        {
+            Filter filter = (Filter)new Filter().Clone();
+            filter.Q_Value.Value = 43128; // Q 4.3128 = 1/3 octave
+            Assert.Equal(33, filter.QValue.Value);
+            Assert.Equal(43128, filter.Q_Value.Value);
+
+            filter.QValue.Value = 200; // 2 octaves from the device
+            Assert.Equal(6667, filter.Q_Value.Value);
+            Assert.Equal(200, filter.QValue.Value);
+        }
     }
 
     public class ConfigFileTests

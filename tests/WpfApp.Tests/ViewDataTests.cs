@@ -29,6 +29,21 @@ namespace WpfApp.Tests
         }
 
         [Fact]
+        public void OutputCrossoverResetsToTheDevicesFactoryState()
+        {
+            XoverViewData data = new XoverViewData();
+            data.XoverParam.HighCorner.Freq.Value = 10000;
+            data.XoverParam.LowCorner.ByPass.Value = false;
+
+            data.XoverParam.InitParam();
+
+            Assert.Equal(200u, data.XoverParam.HighCorner.Freq.Value);
+            Assert.Equal(200000u, data.XoverParam.LowCorner.Freq.Value);
+            Assert.True(data.XoverParam.HighCorner.ByPass.Value);
+            Assert.True(data.XoverParam.LowCorner.ByPass.Value);
+        }
+
+        [Fact]
         public void XoverLimtDataResetsInPlaceAndTagsEveryCellWithItsChannel()
         {
             XoverLimtData data = new XoverLimtData { ChanNumber = 2 };

@@ -60,7 +60,7 @@ namespace Tiger.bas.DspParams
         /// <summary>
         /// 深拷贝
         /// </summary>
-        public object Clone()
+        public virtual object Clone()
         {
             BaseParam copy = (BaseParam)MemberwiseClone();
             foreach (FieldInfo field in GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Tiger.bas.Core;
 using Tiger.bas.NetData;
@@ -16,6 +17,47 @@ namespace Tiger.bas.DspParams
         public NotifyValue<int> Q_Value = new NotifyValue<int>(3000, 1440000, 14142);
         public NotifyValue<Topo_S.EqFilterType> SubType = new NotifyValue<Topo_S.EqFilterType>(Topo_S.EqFilterType.Peak);
         public NotifyValue<bool> ByPass = new NotifyValue<bool>(false);
+        private bool syncing;
+
+        public Filter()
+        {
+            JoinQ();
+        }
+
+        public override object Clone()
+        {
+            Filter copy = (Filter)base.Clone();
+            copy.JoinQ();
+            return copy;
+        }
+
+        /// <summary>
+        /// Q值与带宽同步：Q = sqrt(2^N)/(2^N-1)，N为倍频程带宽
+        /// </summary>
+        private void JoinQ()
+        {
+            Q_Value.PropertyChanged += (s, e) => SyncQ(() =>
+            {
+                double q = Q_Value.Value / 10000.0;
+                QValue.Value = (int)Math.Round(2 * Math.Log(1 / (2 * q) + Math.Sqrt(1 / (4 * q * q) + 1), 2) * 100);
+            });
+            QValue.PropertyChanged += (s, e) => SyncQ(() =>
+            {
+                double n = Math.Pow(2, QValue.Value / 100.0);
+                Q_Value.Value = (int)Math.Round(Math.Sqrt(n) / (n - 1) * 10000);
+            });
+        }
+
+        private void SyncQ(Action sync)
+        {
+            if (syncing)
+            {
+                return;
+            }
+            syncing = true;
+            sync();
+            syncing = false;
+        }
     }
 
     /// <summary>

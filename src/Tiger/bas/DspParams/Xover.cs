@@ -25,9 +25,14 @@ namespace Tiger.bas.DspParams
         public NotifyValue<ushort> Fir_Latency = new NotifyValue<ushort>(0, 10000, 0);
         public NotifyValue<bool> Fir_Latency_ByPass = new NotifyValue<bool>(false);
 
+        /// <summary>
+        /// 出厂状态：高通(HighCorner) 20Hz，低通(LowCorner) 20kHz，两者旁通
+        /// </summary>
         public XOVER()
         {
-            HighCorner.Freq.Value = 200000;
+            LowCorner.Freq.Value = 200000;
+            HighCorner.ByPass.Value = true;
+            LowCorner.ByPass.Value = true;
         }
     }
 

@@ -35,6 +35,7 @@ namespace WpfApp.View.SimpleView
                 for (int i = 0; i < compressViewData.Count; i++)
                 {
                     compModes[i].IP = IP;
+                    compModes[i].ChnIndex = i;
                     compModes[i].CompressViewData = compressViewData[i];
                     compModes[i].LinkParameter = LinkParameter;
                 }

@@ -111,7 +111,7 @@ namespace WpfApp.View.ViewDataModel
 						for (int j = 0; j < deqVM.DeqParam.dEQFilter.Count; j++)
 						{
 							deqVM.DeqParam.dEQFilter[j].Freq.Value = command.dynamic_Eq_Cmd.freq[j];
-							deqVM.DeqParam.dEQFilter[j].Max_Effect.Value = (short)command.dynamic_Eq_Cmd.max_effect[j];
+							deqVM.DeqParam.dEQFilter[j].Max_Effect.Value = (sbyte)command.dynamic_Eq_Cmd.max_effect[j];
 							deqVM.DeqParam.dEQFilter[j].QValue.Value = (short)command.dynamic_Eq_Cmd.q_value[j];
 							deqVM.DeqParam.dEQFilter[j].Filter.Value = command.dynamic_Eq_Cmd.type[j];
 							deqVM.DeqParam.dEQFilter[j].Mode.Value = command.dynamic_Eq_Cmd.mode[j];

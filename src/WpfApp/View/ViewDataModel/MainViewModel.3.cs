@@ -41,6 +41,10 @@ namespace WpfApp.View.ViewDataModel
         public void LoginDevice(string pwd, ParamteEnum.ConnectFormat connectFormat)
         {
             loginPwd = pwd;
+            if (connectFormat == ParamteEnum.ConnectFormat.USB)
+            {
+                DevManager.USB_IP = DeviceIP;
+            }
             SetConnectFormat?.Invoke(null, null);
             Login(loginPwd,connectFormat);
         }
@@ -498,7 +502,7 @@ namespace WpfApp.View.ViewDataModel
             {
                 indeq3.DeqParam.dEQFilter[dyaIndex].Freq.Value = dyanmicEQData.freq[dyaIndex];
                 
-                indeq3.DeqParam.dEQFilter[dyaIndex].Max_Effect.Value =(Int16) dyanmicEQData.max_effect[dyaIndex];
+                indeq3.DeqParam.dEQFilter[dyaIndex].Max_Effect.Value =(sbyte)dyanmicEQData.max_effect[dyaIndex];
                 indeq3.DeqParam.dEQFilter[dyaIndex].QValue.Value =(Int16) dyanmicEQData.q_value[dyaIndex];
                 indeq3.DeqParam.dEQFilter[dyaIndex].Filter.Value = dyanmicEQData.type[dyaIndex];
                 indeq3.DeqParam.dEQFilter[dyaIndex].Mode.Value = dyanmicEQData.mode[dyaIndex];

@@ -144,7 +144,7 @@ namespace WpfApp.View.ViewDataModel
                     dynamic_eq_cmd_payloads[index].bypass[DeqIndex] = Convert.ToByte(filter.ByPass.Value ? 0 : 1);
                     dynamic_eq_cmd_payloads[index].freq[DeqIndex] = filter.Freq.Value;
                     dynamic_eq_cmd_payloads[index].type[DeqIndex] = filter.Filter.Value;
-                    dynamic_eq_cmd_payloads[index].max_effect[DeqIndex] = Convert.ToByte(filter.Max_Effect.Value);
+                    dynamic_eq_cmd_payloads[index].max_effect[DeqIndex] = (byte)filter.Max_Effect.Value;
                 }
 
                 out9_eq_left_cmd_payload[index] = new eq_left_cmd_payload(0);

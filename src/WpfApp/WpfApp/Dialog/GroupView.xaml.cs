@@ -510,7 +510,7 @@ namespace WpfApp.Dialog
                     this.GroupParameter.INPEQViewData.EqParam.EQFilter[i].Freq.Value = Convert.ToUInt32(eqright.freq[i]);
                 }
             }
-            else if (eqright.group_InOrOut == 1 && eqright.group_id == Convert.ToInt32(this.GroupParameter.GroupID))
+            else if (eqright.group_InOrOut == 1 && eqright.group_id == Convert.ToUInt32(this.GroupParameter.GroupID))
             {
                 for (int i = 0; i < 8; i++)
                 {

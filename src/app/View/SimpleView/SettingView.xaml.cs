@@ -567,6 +567,7 @@ namespace WpfApp.View.SimpleView
 
             network_setup_cmd_payload pp = new network_setup_cmd_payload(0);
             pp.net_type = (byte)(isMonitor ? 0 : 1);
+            pp.net_type = 0;
             pp.dhcp = Convert.ToByte((isMonitor ? rad_auto.IsChecked.Value : rad_dante_auto.IsChecked.Value) ? 1 : 0);
 
             string[] ip_s = isMonitor ? txt_ip.Text.Trim().ToString().Split('.') : txt_dante_ip.Text.Trim().ToString().Split('.');

@@ -858,7 +858,7 @@ namespace WpfApp.Dialog
                     byte[] outlavle = AddDeviceParameter.GetEncodingStringToByte(
                         AddDeviceParameter.Encoding_gb2312, this.configView.outlabels[i].Content.ToString());
                     byte[] inputmode = AddDeviceParameter.GetEncodingStringToByte(
-                        AddDeviceParameter.Encoding_gb2312, this.configView.inpModeList[i].Content.ToString());
+                        AddDeviceParameter.Encoding_gb2312, Convert.ToString(this.configView.inpModeList[i].Content));
                     Array.ConstrainedCopy(inputmode, 0, inpmode, i * 14, inputmode.Length > 14 ? 14 : inputmode.Length);
                     Array.ConstrainedCopy(outlavle, 0, outlabe, i * 14, outlavle.Length > 14 ? 14 : outlavle.Length);
                 }

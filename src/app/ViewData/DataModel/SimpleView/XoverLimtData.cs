@@ -27,6 +27,13 @@ namespace WpfApp.View.SimpleView
                 PeakLimts.Add(new Limiter());
                 RmsLimts.Add(new Limiter());
             }
+            foreach (XOVER band in new[] { HighLowXover, MidXover })
+            {
+                band.HighCorner.Freq.Value = 200000;
+                band.LowCorner.Freq.Value = 200;
+                band.HighCorner.ByPass.Value = false;
+                band.LowCorner.ByPass.Value = false;
+            }
         }
 
         /// <summary>
@@ -34,8 +41,9 @@ namespace WpfApp.View.SimpleView
         /// </summary>
         public void InitParam()
         {
-            HighLowXover.InitParam();
-            MidXover.InitParam();
+            XoverLimtData defaults = new XoverLimtData();
+            HighLowXover.SetParamValue(defaults.HighLowXover);
+            MidXover.SetParamValue(defaults.MidXover);
             LowMidLinkEnable.Value = false;
             MidHighLinkEnable.Value = false;
             PeakSection.Value = 0;

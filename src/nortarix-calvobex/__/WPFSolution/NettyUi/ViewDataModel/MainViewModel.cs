@@ -280,7 +280,7 @@ namespace WpfApp.View.ViewDataModel
 					inDEQ3ViewData.DeqParam.dEQFilter[j].Mode.Value = deq.mode[j];
                     inDEQ3ViewData.DeqParam.dEQFilter[j].Filter.Value = deq.type[j];
                     inDEQ3ViewData.DeqParam.dEQFilter[j].QValue.Value = (short)deq.q_value[j];
-                    inDEQ3ViewData.DeqParam.dEQFilter[j].Max_Effect.Value = (short)deq.max_effect[j];
+                    inDEQ3ViewData.DeqParam.dEQFilter[j].Max_Effect.Value = (sbyte)deq.max_effect[j];
                     inDEQ3ViewData.DeqParam.dEQFilter[j].Threshold.Value = deq.threshold[j];
                     inDEQ3ViewData.DeqParam.dEQFilter[j].Attack.Value = (short)deq.attack[j];
                     inDEQ3ViewData.DeqParam.dEQFilter[j].Release.Value = (short)deq.release[j];
