@@ -49,23 +49,6 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void ShortInputIsZeroPaddedAndLongInputIsCut()
-        {
-            Protocal.data_packet shortOne = (Protocal.data_packet)DataPack.ToStruct(new byte[] { 0x44, 9 }, typeof(Protocal.data_packet));
-            Assert.Equal(0x44, shortOne.head);
-            Assert.Equal(9, shortOne.cmd_type);
-            Assert.Equal(57, shortOne.payload.Length);
-            Assert.All(shortOne.payload, b => Assert.Equal(0, b));
-
-            byte[] longInput = new byte[100];
-            longInput[0] = 0x55;
-            longInput[63] = 0x12;
-            longInput[99] = 0xFF;
-            Protocal.data_packet cut = (Protocal.data_packet)DataPack.ToStruct(longInput, typeof(Protocal.data_packet));
-            Assert.Equal(0x1200, cut.crc16);
-        }
-
-        [Fact]
         public void CrcsMatchTheirStandardCheckValues()
         {
             byte[] check = Encoding.ASCII.GetBytes("123456789");

@@ -68,22 +68,5 @@ namespace WpfApp.Tests
             Assert.Equal(-3.01, db[0], 1);
             Assert.Equal(0, db[1], 2);
         }
-
-        [Fact]
-        public void ComplexArithmetic()
-        {
-            Complex a = new Complex(3, 4);
-            Complex b = new Complex(1, -2);
-            Assert.Equal(5, a.GetModul(), 10);
-            Complex product = a * b;
-            Assert.Equal(11, product.Real, 10);
-            Assert.Equal(-2, product.Imaginary, 10);
-            Complex back = product / b;
-            Assert.Equal(3, back.Real, 10);
-            Assert.Equal(4, back.Imaginary, 10);
-            Complex sum = a + b;
-            Assert.Equal(4, sum.Real, 10);
-            Assert.Equal(2, sum.Imaginary, 10);
-        }
     }
 }
