@@ -24,10 +24,13 @@ namespace DspDevice
         private static IPEndPoint client;
         private static byte head = (byte)'U';
         private static DateTime heard;
+        // 出厂EQ各段的频率(0.1Hz)，与程序的 AddDeviceParameter.freq 相同
+        private static readonly uint[] Freqs = { 310, 620, 1250, 2500, 5000, 10000, 20000, 40000, 80000, 160000 };
         // 当前参数：一个场景映像(audio_db_t，装箱后按字段就地修改)
         private static object db = Factory();
         private static readonly Dictionary<byte, object> presets = new Dictionary<byte, object>();
         private static byte[] setup = new system_setup_cmd_payload().ToBytes();
+        // 网络设置：程序设置之前按本机地址给出
         private static byte[] network;
         // 组信息(键：组号、输入/输出、设备地址)与组参数(键：命令、组号、输入/输出、EQ段)
         private static readonly SortedDictionary<string, byte[]> groups = new SortedDictionary<string, byte[]>();
@@ -127,10 +130,6 @@ namespace DspDevice
         {
             int port = int.Parse(args[0]);
             address = IPAddress.Parse(args.Length > 1 ? args[1] : "127.0.0.1");
-            network_setup_cmd_payload net = new network_setup_cmd_payload(0) { net_type = 0, ip = address.GetAddressBytes(), netmask = new byte[] { 255, 255, 255, 0 } };
-            net.gateway = net.ip.Take(3).Concat(new byte[] { 1 }).ToArray();
-            Encoding.ASCII.GetBytes("DSP44 Stand-in").CopyTo(net.dante_device_name, 0);
-            network = net.ToBytes();
             udp = new UdpClient(new IPEndPoint(address, port));
             new Thread(Tick) { IsBackground = true }.Start();
             Console.WriteLine("DSP stand-in listening on " + address + ":" + port);
@@ -170,7 +169,7 @@ namespace DspDevice
             {
                 case msg_cmd_type.production_filter_cmd:
                     ProductionTypeCmdData info = new ProductionTypeCmdData(0);
-                    info.IP = address.GetAddressBytes();
+                    info.IP = Local(remote).GetAddressBytes();
                     info.NetMask = new byte[] { 255, 255, 255, 0 };
                     Encoding.ASCII.GetBytes("DSP44 Stand-in").CopyTo(info.DeviceName, 0);
                     Send(remote, frame.head, cmd, info.ToBytes());
@@ -261,18 +260,16 @@ namespace DspDevice
                     }
                     else if (p[1] == 2)
                     {
-                        // 备份：所选预设的场景映像连成一个文件
+                        // 备份：所选预设的场景映像连成一个文件；预设号 0xFF(在线导出)为当前参数
                         List<byte> backup = new List<byte>();
-                        for (int id = 0; id < 128; id++)
+                        IEnumerable<int> ids = p[0] == 0xFF ? new[] { 0xFF } : Enumerable.Range(0, 128).Where(id => (p[2 + id / 8] >> (id % 8) & 1) == 1);
+                        foreach (int id in ids)
                         {
-                            if ((p[2 + id / 8] >> (id % 8) & 1) == 1)
-                            {
-                                object image = presets.ContainsKey((byte)id) ? Clone(presets[(byte)id]) : Factory();
-                                preset_scene_name_cmd_payload scene = (preset_scene_name_cmd_payload)Field("preset_scene_name_cmd_payload").GetValue(image);
-                                scene.scene_id = (byte)id;
-                                Field("preset_scene_name_cmd_payload").SetValue(image, scene);
-                                backup.AddRange(ImageBytes(image));
-                            }
+                            object image = id == 0xFF ? Clone(db) : presets.ContainsKey((byte)id) ? Clone(presets[(byte)id]) : Factory();
+                            preset_scene_name_cmd_payload scene = (preset_scene_name_cmd_payload)Field("preset_scene_name_cmd_payload").GetValue(image);
+                            scene.scene_id = (byte)id;
+                            Field("preset_scene_name_cmd_payload").SetValue(image, scene);
+                            backup.AddRange(ImageBytes(image));
                         }
                         SendFile(remote, frame.head, msg_cmd_type.scene_backup_send_cmd, backup.ToArray());
                     }
@@ -327,15 +324,26 @@ namespace DspDevice
                         }
                     }
                     break;
+                case msg_cmd_type.group_eq_left_cmd or msg_cmd_type.group_output_eq_left_cmd when p[6] == 1:
+                    // 组均衡复位(reset_flag)：该组该段的EQ回到出厂值，存下并发回
+                    group_eq_left_cmd_payload groupLeft = (group_eq_left_cmd_payload)DataPack.ToStruct(p, typeof(group_eq_left_cmd_payload));
+                    group_eq_right_cmd_payload groupRight = new group_eq_right_cmd_payload(0) { group_id = groupLeft.group_id, group_InOrOut = groupLeft.group_InOrOut, seg_index = groupLeft.seg_index };
+                    groupLeft = new group_eq_left_cmd_payload(0) { group_id = groupLeft.group_id, group_InOrOut = groupLeft.group_InOrOut, seg_index = groupLeft.seg_index, allbypass = 1 };
+                    for (int i = 0; i < 8 && groupLeft.seg_index * 8 + i < Freqs.Length; i++)
+                    {
+                        groupLeft.bypass[i] = 1;
+                        groupLeft.BW[i] = 100;
+                        groupRight.freq[i] = (int)Freqs[groupLeft.seg_index * 8 + i];
+                    }
+                    StoreGroup(remote, frame.head, cmd, groupLeft.ToBytes());
+                    StoreGroup(remote, frame.head, cmd + 1, groupRight.ToBytes());
+                    break;
                 case msg_cmd_type.group_eq_left_cmd:
                 case msg_cmd_type.group_eq_right_cmd:
                 case msg_cmd_type.group_output_eq_left_cmd:
                 case msg_cmd_type.group_output_eq_right_cmd:
                 case msg_cmd_type.group_mute_gain_phase_delay_cmd:
-                    string groupKey = ((int)cmd).ToString("D2") + ":" + BitConverter.ToUInt32(p, 0).ToString("X8") + ":" + p[4]
-                        + (cmd == msg_cmd_type.group_mute_gain_phase_delay_cmd ? "" : ":" + p[5]);
-                    groupParams[groupKey] = Take(p, frame.packet_length);
-                    Send(remote, frame.head, cmd, groupParams[groupKey]);
+                    StoreGroup(remote, frame.head, cmd, Take(p, frame.packet_length));
                     break;
                 case msg_cmd_type.request_groupParameter_cmd:
                     foreach (KeyValuePair<string, byte[]> item in groupParams)
@@ -350,6 +358,16 @@ namespace DspDevice
                         SendFile(remote, frame.head, msg_cmd_type.fir_file_send_cmd, ((Array)Field("fir_file_cmd_payload").GetValue(db)).GetValue(p[2]).ToBytes());
                     }
                     break;
+                case msg_cmd_type.input_eq_left_cmd or msg_cmd_type.output_eq_left_cmd when p[0] < 4 && ((eq_left_cmd_payload)DataPack.ToStruct(p, typeof(eq_left_cmd_payload))).reset_flag == 1:
+                    // 均衡复位：该通道的EQ(输出为两段)回到出厂值并发回
+                    object factory = Factory();
+                    foreach ((msg_cmd_type eqCmd, string eqName) in fields.Where(f => f.name.StartsWith(cmd == msg_cmd_type.input_eq_left_cmd ? "input_eq" : "output_eq")))
+                    {
+                        Array eqs = (Array)Field(eqName).GetValue(db);
+                        eqs.SetValue(((Array)Field(eqName).GetValue(factory)).GetValue(p[0]), p[0]);
+                        Send(remote, frame.head, eqCmd, eqs.GetValue(p[0]).ToBytes());
+                    }
+                    break;
                 default:
                     FieldInfo field = Field(cmd, p);
                     if (field == null || (field.FieldType.IsArray && p[0] >= 4))
@@ -360,6 +378,15 @@ namespace DspDevice
                     Send(remote, frame.head, cmd, Take(p, frame.packet_length));
                     break;
             }
+        }
+
+        // 组参数按命令、组号、输入/输出(EQ还有段号)存下并发回
+        private static void StoreGroup(IPEndPoint remote, byte head, msg_cmd_type cmd, byte[] p)
+        {
+            string groupKey = ((int)cmd).ToString("D2") + ":" + BitConverter.ToUInt32(p, 0).ToString("X8") + ":" + p[4]
+                + (cmd == msg_cmd_type.group_mute_gain_phase_delay_cmd ? "" : ":" + p[5]);
+            groupParams[groupKey] = p;
+            Send(remote, head, cmd, p);
         }
 
         // 收完一个文件：FIR系数存入该通道(及与它联动的输出)，场景映像存入其预设(255为当前参数)
@@ -481,15 +508,15 @@ namespace DspDevice
                 level.input_clip_state[ch] = (byte)(input >= 2200 ? 1 : 0);
                 level.output_clip_state[ch] = (byte)(output >= 2200 ? 1 : 0);
                 level.input_comp_state[ch] = (byte)(comp.compressor_bypass[ch] != 0 && input > comp.compressor_threshold[ch] * 10 ? 1 : 0);
-                level.output_peak_limiter_state[ch] = (byte)(lim.peak_bypass[ch] == 0 && output > lim.peak_threshold[ch] * 10 ? 1 : 0);
-                level.output_rms_limiter_state[ch] = (byte)(lim.rms_bypass[ch] == 0 && output > lim.rms_threshold[ch] * 10 ? 1 : 0);
+                level.output_peak_limiter_state[ch] = (byte)(lim.peak_bypass[ch] != 0 && output > lim.peak_threshold[ch] * 10 ? 1 : 0);
+                level.output_rms_limiter_state[ch] = (byte)(lim.rms_bypass[ch] != 0 && output > lim.rms_threshold[ch] * 10 ? 1 : 0);
                 crossover_mixer_cmd_payload mixer = (crossover_mixer_cmd_payload)((Array)Field("crossover_mixer_cmd_payload").GetValue(db)).GetValue(ch);
                 crossover_limiter_cmd_payload limits = (crossover_limiter_cmd_payload)((Array)Field("crossover_limiter_cmd_payload").GetValue(db)).GetValue(ch);
                 for (int band = 0; band < 3; band++)
                 {
                     int bandLevel = Math.Max(-7200, Math.Min(0, output - 2200 + mixer.mixer_gain[band] * 10));
-                    int peak = limits.peak_bypass[band] == 0 ? Math.Min(0, limits.peak_threshold[band] * 10 - bandLevel) : 0;
-                    int rms = limits.rms_bypass[band] == 0 ? Math.Min(0, limits.rms_threshold[band] * 10 - bandLevel) : 0;
+                    int peak = limits.peak_bypass[band] != 0 ? Math.Min(0, limits.peak_threshold[band] * 10 - bandLevel) : 0;
+                    int rms = limits.rms_bypass[band] != 0 ? Math.Min(0, limits.rms_threshold[band] * 10 - bandLevel) : 0;
                     bands.output_level[ch * 3 + band] = (short)bandLevel;
                     bands.comp_level[ch * 3 + band] = (short)Math.Min(peak, rms);
                 }
@@ -501,7 +528,7 @@ namespace DspDevice
         {
             SendImage(client, head, db);
             Send(client, head, msg_cmd_type.system_setup_cmd, setup);
-            Send(client, head, msg_cmd_type.network_name_parma_cmd, network);
+            Send(client, head, msg_cmd_type.network_name_parma_cmd, network ?? Network(Local(client)));
             foreach (object preset in presets.Values)
             {
                 Send(client, head, msg_cmd_type.preset_scene_name_cmd, Field("preset_scene_name_cmd_payload").GetValue(preset).ToBytes());
@@ -535,6 +562,28 @@ namespace DspDevice
                 Send(to, head, cmd, chunk.ToBytes());
                 Thread.Sleep(1);
             }
+        }
+
+        // 本机地址：监听所有地址(0.0.0.0)时为发往该客户端所用的本地地址，即程序收到的应答的源地址
+        private static IPAddress Local(IPEndPoint remote)
+        {
+            if (!address.Equals(IPAddress.Any))
+            {
+                return address;
+            }
+            using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
+                socket.Connect(remote);
+                return ((IPEndPoint)socket.LocalEndPoint).Address;
+            }
+        }
+
+        private static byte[] Network(IPAddress ip)
+        {
+            network_setup_cmd_payload net = new network_setup_cmd_payload(0) { net_type = 0, ip = ip.GetAddressBytes(), netmask = new byte[] { 255, 255, 255, 0 } };
+            net.gateway = net.ip.Take(3).Concat(new byte[] { 1 }).ToArray();
+            Encoding.ASCII.GetBytes("DSP44 Stand-in").CopyTo(net.dante_device_name, 0);
+            return net.ToBytes();
         }
 
         private static FieldInfo Field(string name)
@@ -578,11 +627,11 @@ namespace DspDevice
             return scene.ToBytes();
         }
 
-        // 出厂参数：EQ各段为峰值滤波(1倍频程)，分频器关闭，动态处理器旁路，通道名与通道预设名为默认名，不锁定
+        // 出厂参数(与程序复位后的界面一致)：EQ各段为低架滤波(类型0，1倍频程，增益0，段开启，整体旁路)，
+        // 分频器关闭(类型2：巴特沃斯一阶)，压缩器与动态EQ开启，限幅器关闭(各开关字节1为开)，通道名与通道预设名为默认名，不锁定
         private static object Factory()
         {
             audio_db_t image = new audio_db_t(0);
-            uint[] freqs = { 310, 620, 1250, 2500, 5000, 10000, 20000, 40000, 80000, 160000 };
             string[] outputs = { "A", "B", "C", "D" };
             compressor_cmd_payload comp = image.compressor_cmd_payload;
             limiter_cmd_payload lim = image.limiter_cmd_payload;
@@ -597,7 +646,7 @@ namespace DspDevice
                 lim.peak_release[ch] = 100;
                 lim.rms_attack[ch] = 10;
                 lim.rms_release[ch] = 500;
-                lim.peak_bypass[ch] = lim.rms_bypass[ch] = 1;
+                xover.hpf_type[ch] = xover.lpf_type[ch] = 2;
                 xover.hpf_freq[ch] = 200;
                 xover.lpf_freq[ch] = 200000;
                 foreach (eq_left_cmd_payload[] lefts in new[] { image.input_eq_left_cmd_payload, image.output_eq_left_cmd_payload, image.output_eq9_left_cmd_payload })
@@ -607,18 +656,18 @@ namespace DspDevice
                         : seg == 0 ? image.output_eq_right_cmd_payload : image.output_eq9_right_cmd_payload;
                     lefts[ch] = new eq_left_cmd_payload(0) { channel = ch, seg_index = seg, all_bypass = 1 };
                     rights[ch] = new eq_right_cmd_payload(0) { channel = ch, seg_index = seg };
-                    for (int i = 0; i < 8 && seg * 8 + i < freqs.Length; i++)
+                    for (int i = 0; i < 8 && seg * 8 + i < Freqs.Length; i++)
                     {
-                        lefts[ch].etype[i] = 1;
+                        lefts[ch].bypass[i] = 1;
                         lefts[ch].bw[i] = 100;
-                        rights[ch].freq[i] = freqs[seg * 8 + i];
+                        rights[ch].freq[i] = Freqs[seg * 8 + i];
                     }
                 }
                 dynamic_eq_cmd_payload deq = new dynamic_eq_cmd_payload(0) { channel = ch };
                 crossover_limiter_cmd_payload crossLim = new crossover_limiter_cmd_payload(0) { channel = ch };
                 for (int i = 0; i < 3; i++)
                 {
-                    deq.freq[i] = freqs[2 + 2 * i];
+                    deq.freq[i] = Freqs[2 + 2 * i];
                     deq.q_value[i] = 141;
                     deq.ratio[i] = 10;
                     deq.attack[i] = 10;
@@ -627,11 +676,11 @@ namespace DspDevice
                     crossLim.peak_release[i] = 100;
                     crossLim.rms_attack[i] = 10;
                     crossLim.rms_release[i] = 500;
-                    crossLim.peak_bypass[i] = crossLim.rms_bypass[i] = 1;
                 }
                 image.dynamic_eq_cmd_payload[ch] = deq;
                 image.crossover_limiter_cmd_payload[ch] = crossLim;
-                image.crossover_eq_cmd_payload[ch] = new crossover_eq_cmd_payload(0) { channel = ch, lpf_freq = new uint[] { 2500, 40000 }, hpf_freq = new uint[] { 2500, 40000 } };
+                image.crossover_eq_cmd_payload[ch] = new crossover_eq_cmd_payload(0) { channel = ch, lpf_freq = new uint[] { 2500, 40000 }, hpf_freq = new uint[] { 2500, 40000 },
+                    lpf_type = new byte[] { 2, 2 }, hpf_type = new byte[] { 2, 2 } };
                 image.deq_parallel_mixer_cmd_payload[ch].channel = ch;
                 image.crossover_mixer_cmd_payload[ch].channel = ch;
                 image.fir_file_cmd_payload[ch].channel = ch;
