@@ -172,6 +172,12 @@ namespace WpfApp.Dialog
                 gainTextBox[i].Tag = i;
                 bwTextBox[i].Tag = i;
                 qValueTextBox[i].Tag = i;
+                //编辑框按单元的刻度显示：频率0.1Hz，增益0.1dB，带宽(倍频程x100)，Q值(x10000，显示两位小数)
+                freqTextBox[i].DecimalOffset = freqTextBox[i].ReserveNum = 1;
+                gainTextBox[i].DecimalOffset = gainTextBox[i].ReserveNum = 1;
+                bwTextBox[i].DecimalOffset = bwTextBox[i].ReserveNum = 2;
+                qValueTextBox[i].DecimalOffset = 4;
+                qValueTextBox[i].ReserveNum = 2;
 
                 typeCombox[i].ItemsSource = AddDeviceParameter.typeName;
 

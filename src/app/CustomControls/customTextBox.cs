@@ -215,7 +215,7 @@ namespace WpfApp.CustomControls
                     double temp = 0;
                     if (double.TryParse(this.Text.ToString(), out temp))
                     {
-                        Value = temp * Math.Pow(10, DecimalOffset);
+                        Value = Math.Round(temp * Math.Pow(10, DecimalOffset));
                     }
                     else
                     {
