@@ -54,6 +54,7 @@ namespace WpfApp.View.SimpleView
         public int Chnindex;
         private List<XoverLimtData> _xoverLimtDatas;
         public XoverLimtData CurrXoverLimtData { get; set; }
+        private XoverLimtData boundXoverLimtData;
         public List<XoverLimtData> XoverLimtDatas
         {
             get
@@ -627,11 +628,15 @@ namespace WpfApp.View.SimpleView
         public void InitXoverLimit_Parameter()
         {
             IsInitParamter = true;
-            if (CurrXoverLimtData != null)
+            if (boundXoverLimtData != null)
             {
+                XoverLimtData curr = CurrXoverLimtData;
+                CurrXoverLimtData = boundXoverLimtData;
                 UnBinding();
+                CurrXoverLimtData = curr;
             }
             Binding();
+            boundXoverLimtData = CurrXoverLimtData;
             txt_rms_attack.MaxValue = CurrXoverLimtData.RmsLimts[CurrXoverLimtData.RmsSection.Value].RMSAttack.max;
             txt_rms_attack.MinValue = CurrXoverLimtData.RmsLimts[CurrXoverLimtData.RmsSection.Value].RMSAttack.min;
             txt_rms_decay.MaxValue = CurrXoverLimtData.RmsLimts[CurrXoverLimtData.RmsSection.Value].RMSRelease.max;
