@@ -216,6 +216,7 @@ namespace WpfApp.View.ViewDataModel
                 WpfApp.View.SimpleView.InDEQ3ViewData inDEQ3ViewData = new WpfApp.View.SimpleView.InDEQ3ViewData();
                 inDEQ3ViewData.ChanNumber = i;
                 inDEQ3ViewData.DeqParam.InitParam();
+                inDEQ3ViewData.DeqParam.Section.Index = (i);
                 inDEQ3ViewData.DeqParam.Section.PropertyChanged += DEQ3View_PropertyChanged;
                 for (int j = 0; j < inDEQ3ViewData.DeqParam.dEQFilter.Count; j++)
                 {
