@@ -253,7 +253,11 @@ namespace WpfApp.Dspdiagram
                     }
                     else if (pointParam_CurrCtrlPoint.Equals(pointParam_Ratio))
                     {
-                        AgcParam.Ratio.Value = (int)((Math.Abs(HorMarkValues[0] - HorMarkValues[HorMarkValues.Length - 1]) - GetByFreq(point.X)) / GetByGain(point.Y) * 100);
+                        var gain = GetByGain(point.Y);
+                        if (gain != 0)
+                        {
+                            AgcParam.Ratio.Value = (int)((Math.Abs(HorMarkValues[0] - HorMarkValues[HorMarkValues.Length - 1]) - GetByFreq(point.X)) / gain * 100);
+                        }
                     }
                 }
 
