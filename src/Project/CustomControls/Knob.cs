@@ -15,7 +15,7 @@ namespace WpfApp.CustomControls
         public static readonly DependencyProperty AccentProperty = DependencyProperty.Register(nameof(Accent), typeof(Brush), typeof(Knob), new PropertyMetadata(Brushes.Green));
         public static readonly DependencyProperty BackgroundBrushProperty = DependencyProperty.Register(nameof(BackgroundBrush), typeof(Brush), typeof(Knob), new PropertyMetadata(Brushes.LightGray));
         public static readonly DependencyProperty BackImageProperty = DependencyProperty.Register(nameof(BackImage), typeof(ImageSource), typeof(Knob), new PropertyMetadata(null));
-        public static readonly DependencyProperty BaseImageProperty = DependencyProperty.Register(nameof(BaseImage), typeof(BitmapImage), typeof(Knob), new PropertyMetadata(null));
+        public static readonly DependencyProperty BaseImageProperty = DependencyProperty.Register(nameof(BaseImage), typeof(ImageSource), typeof(Knob), new PropertyMetadata(null));
         public static readonly DependencyProperty DecimalOffsetProperty = DependencyProperty.Register(nameof(DecimalOffset), typeof(int), typeof(Knob), new PropertyMetadata(1, DecimalOffsetChanged));
         public static readonly DependencyProperty DefaultProperty = DependencyProperty.Register(nameof(Default), typeof(double), typeof(Knob), new PropertyMetadata(100.0));
         public static readonly DependencyProperty EndAngleProperty = DependencyProperty.Register(nameof(EndAngle), typeof(double), typeof(Knob), new PropertyMetadata(150.0));
@@ -278,6 +278,9 @@ namespace WpfApp.CustomControls
         }
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
+            HelpParamter.AddDeviceParameter.StaticPropertyChanged -= AddDeviceParameter_StaticPropertyChanged;
+            HelpParamter.AddDeviceParameter.StaticPropertyChanged += AddDeviceParameter_StaticPropertyChanged;
+            IsBright = HelpParamter.AddDeviceParameter.IsBright;
             UpdateUi();
         }
 
@@ -340,7 +343,7 @@ namespace WpfApp.CustomControls
             {
                 return 0;
             }
-            var tYS = 2 * Width;
+            var tYS = 2 * ActualWidth;
             return -(my / tYS) * tMax;
         }
 
@@ -373,6 +376,7 @@ namespace WpfApp.CustomControls
             Loaded += OnLoaded;
             LostFocus += TurnKnob_LostFocus;
             HelpParamter.AddDeviceParameter.StaticPropertyChanged += AddDeviceParameter_StaticPropertyChanged;
+            Unloaded += (s, e) => HelpParamter.AddDeviceParameter.StaticPropertyChanged -= AddDeviceParameter_StaticPropertyChanged;
             UpdateTickFrequency();
         }
 
