@@ -35,7 +35,7 @@ namespace WpfApp.View.SimpleView
 
         public override object Clone()
         {
-            return new AllMixerViewLData();
+            return new MatrixMixerViewData();
         }
     }
 }
