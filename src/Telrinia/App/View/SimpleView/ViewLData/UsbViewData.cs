@@ -30,21 +30,21 @@ namespace WpfApp.View.SimpleView
         
         public override bool CanPaste(IViewData viewData)
         {
-            return viewData is OutputViewData;
+            return viewData is OutputViewData || viewData is UsbViewData;
         }
 
         public override void Paste(IViewData viewData)
         {
-            OutputViewData data = viewData as OutputViewData;
-            if (data == null) return;
-            ChanGain.Max = data.ChanGain.max;
-            ChanGain.min = data.ChanGain.min;
-            ChanGain.Value = data.ChanGain.Value;
+            NotifyValue<int> src = (viewData as OutputViewData)?.ChanGain ?? (viewData as UsbViewData)?.ChanGain;
+            if (src == null) return;
+            ChanGain.Max = src.max;
+            ChanGain.min = src.min;
+            ChanGain.Value = src.Value;
         }
 
         public override object Clone()
         {
-            OutputViewData ret = new OutputViewData();
+            UsbViewData ret = new UsbViewData();
             if (ChanGain != null)
             {
                 ret.ChanGain =ChanGain.Clone() as NotifyValue<int>;
