@@ -421,6 +421,7 @@ namespace WpfApp.CustomControls
             {
                 item.IsChecked = false;
             }
+            copyParameter.CopyChnIndex = -1;
             foreach (CheckBox item in ToChnns)
             {
                 item.IsChecked = false;
