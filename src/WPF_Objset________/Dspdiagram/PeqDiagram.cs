@@ -143,11 +143,15 @@ namespace WpfApp.Dspdiagram
         /// </summary>
         protected void InitEqCircularPointList()
         {
-            ParamByPassAll = _peqParam.ByPassAll;
+            ParamByPassAll = _peqParam?.ByPassAll;
             FilterParamList.Clear();
-            for (var i = 0; i < PeqParam.EQFilter.Count; i++)
+            for (var i = 0; _peqParam != null && i < PeqParam.EQFilter.Count; i++)
             {
                 FilterParamList.Add(PeqParam.EQFilter[i]);
+            }
+            if (GdCurrentEqIndex >= FilterParamList.Count)
+            {
+                GdCurrentEqIndex = 0;
             }
             EqCircularPointList = new EqCircularPointS[FilterParamList.Count*3];
             for (var i = 0; i < EqCircularPointList.Length; i++)
@@ -248,7 +252,7 @@ namespace WpfApp.Dspdiagram
             if (IsDrawMarkLineAndCtrlPoint)
             {
                 var ptCurrent = e.GetPosition(this);
-                for (var i = 0; i < EqCircularPointList.Length; i++)
+                for (var i = 0; EqCircularPointList != null && i < EqCircularPointList.Length; i++)
                 {
                     if (EqCircularPointList[i].MainRect.Contains(ptCurrent))
                     {
