@@ -142,7 +142,7 @@ namespace WpfApp.Dspdiagram
         protected void InitEqCircularPointList()
         {
             FilterParamList.Clear();
-            for (int i = 0; i < DeqParam.dEQFilter.Count; i++)
+            for (int i = 0; DeqParam != null && i < DeqParam.dEQFilter.Count; i++)
             {
                 FilterParamList.Add(DeqParam.dEQFilter[i]);
             }
@@ -1223,7 +1223,7 @@ namespace WpfApp.Dspdiagram
             if (IsDrawMarkLineAndCtrlPoint)
             {
                 Point point = e.GetPosition(this);
-                for (int i = 0; i < EqCircularPointList.Length; i++)
+                for (int i = 0; EqCircularPointList != null && i < EqCircularPointList.Length; i++)
                 {
                     if (EqCircularPointList[i].MainRect.Contains(point))
                     {
