@@ -547,10 +547,10 @@ namespace WpfApp.Dspdiagram
                 cur = (float)(Math.Atan2(imag[i], real[i]));
                 if (Math.Abs((double)pre - cur) > PI)
                 {
-                    slopeCount++;
+                    slopeCount += (pre > cur) ? 1 : -1;
                 }
                 pre = cur;
-                phaseUnwrapBuf[i] = (cur - slope * slopeCount) * const2Ang;
+                phaseUnwrapBuf[i] = (float)((cur + 2 * PI * slopeCount) * const2Ang);
             }
         }
 
