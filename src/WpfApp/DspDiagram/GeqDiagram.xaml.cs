@@ -199,6 +199,7 @@ namespace WpfApp.Dspdiagram
                 {
                     this.FilterParamList[i].Gain.Value = geqParam.GEQGain[i].Value;
                     this.FilterParamList[i].QValue.Value = this.GeqParam.Bandwidth.Value * 100;
+                    this.FilterParamList[i].ByPass.Value = this.GeqParam.ByPassAll.Value;
                 }
             }
             this.InvalidateVisual();
