@@ -117,6 +117,8 @@ namespace WpfApp.Dspdiagram
                     {
                         reales.FreqLinearPhase[i] = xx.FreqLinearPhase[i];
                         reales.phaseWrapLine[i] = yy.phaseWrapLine[i] - xx.phaseWrapLine[i];
+                        if (reales.phaseWrapLine[i] > 180) reales.phaseWrapLine[i] -= 360;
+                        else if (reales.phaseWrapLine[i] < -180) reales.phaseWrapLine[i] += 360;
                         reales.phaseUnwrapLine[i] = yy.phaseUnwrapLine[i] - xx.phaseUnwrapLine[i];
                         reales.FreqLog[i] = xx.FreqLog[i];
                         reales.phaseUnwrapLog[i] = yy.phaseUnwrapLog[i] - xx.phaseUnwrapLog[i];
