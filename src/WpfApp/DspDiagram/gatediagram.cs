@@ -227,16 +227,16 @@ namespace WpfApp.Dspdiagram
                     else if (pointParam_CurrCtrlPoint.Equals(pointParam_Ratio))
                     {
                         var rect = GetValueDrawRect();
-                        if (newPoint.X < LinePoints[1].X)
+                        if (newPoint.Y > LinePoints[1].Y)
                         {
                             _gateParam.GDepth.Value =
                                 Convert.ToInt32(
-                                    (GridValueRect.Bottom - LinePoints[1].Y) / ((float)(LinePoints[1].X - newPoint.X)) *
-                                    GetMultiple(RatioDecimalOffset));
+                                    (newPoint.Y - LinePoints[1].Y) / rect.Height * (MaxScale - MinScale) *
+                                    (float)GetMultiple(_gDepthDecimalOffset));
                         }
                         else
                         {
-                            _gateParam.GDepth.Value = _gateParam.GDepth.max;
+                            _gateParam.GDepth.Value = 0;
                         }
                     }
                 }
