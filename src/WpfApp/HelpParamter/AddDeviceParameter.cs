@@ -735,7 +735,7 @@ namespace WpfApp.HelpParamter
                 {
                     knob.Value = tmpVal;
                 }
-                if (knob.Value != tmpVal)
+                if (knob.Value != tmpVal && tmpVal <= knob.Maximum && tmpVal >= knob.Minimum)
                 {
                     knob.Value = tmpVal;
                 }
