@@ -128,7 +128,10 @@ namespace WpfApp.View.ViewDataModel
 						item.channel = (byte)i;
 						item.Taps = command.Taps;
 
-						fir_file_cmd[i] = item;
+						if (fir_file_cmd != null)
+						{
+							fir_file_cmd[i] = item;
+						}
 						SetFIRView?.Invoke(item, null);
 					}
 				}
