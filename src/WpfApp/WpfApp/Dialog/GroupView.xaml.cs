@@ -91,6 +91,14 @@ namespace WpfApp.Dialog
         /// <param name="e"></param>
         private void GroupView_Closed(object sender, EventArgs e)
         {
+            GroupSettingView.GroupSettingResult -= GroupSettingView_GroupSettingResult;
+            SysConfig.LanguageChanged -= SysConfig_LangugeChanged;
+            AddDeviceParameter.RemoveAllGroup -= AddDeviceParameter_RemoveAllGroup;
+            AddDeviceParameter.RemoveOneDevice -= AddDeviceParameter_RemoveOneDevice;
+            AddDeviceParameter.FilterGroup -= AddDeviceParameter_FilterGroup;
+            DevManager.GroupMuteGainInvetDelayEventHandle -= DevManager_GroupMuteGainInvetDelayEventHandle;
+            DevManager.GroupEqLeftEventHandle -= DevManager_GroupEqLeftEventHandle;
+            DevManager.GroupEqRightEventHandle -= DevManager_GroupEqRightEventHandle;
             groupModeList.Children.Clear();
             this.GroupParameter = null;
         }
