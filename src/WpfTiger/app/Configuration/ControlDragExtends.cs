@@ -152,7 +152,7 @@ namespace WpfApp.Configuration
 
         private static void Element_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            Control element = sender as Control;
+            FrameworkElement element = sender as FrameworkElement;
             _isMouseDown = true;
             _mouseDownPosition = e.GetPosition(null);
             Console.WriteLine(_mouseDownPosition);
@@ -216,7 +216,7 @@ namespace WpfApp.Configuration
 
         private static void Element_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
-            Control element = sender as Control;
+            FrameworkElement element = sender as FrameworkElement;
             ControlDragExtends._isMouseDown = false;
             element.ReleaseMouseCapture();
         }
