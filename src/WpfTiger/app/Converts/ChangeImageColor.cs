@@ -54,10 +54,10 @@ namespace WpfApp.Converts
                 byte color_r = *(pData + i + 2);
                 byte color_a = *(pData + i + 3);
 
-                color_b = (byte)(color_b + (int)color.B);
-                color_g = (byte)(color_g + (int)color.G);
-                color_r = (byte)(color_r + (int)color.R);
-                color_a = (byte)(color_a + color_a);
+                color_b = (byte)System.Math.Min(255, color_b + (int)color.B);
+                color_g = (byte)System.Math.Min(255, color_g + (int)color.G);
+                color_r = (byte)System.Math.Min(255, color_r + (int)color.R);
+                color_a = (byte)System.Math.Min(255, color_a + color_a);
 
                 // 结果写入
                 pixels[i] = color_b;
