@@ -3,7 +3,7 @@ namespace WpfApp {
     public partial class MainWindow {
         private enum WM : int {
             DEVICECHANGE = 537,
-            DEVICEARRIVAL = 524288,
+            DEVICEARRIVAL = 32768,
             DEVICEREMOVE = 32772
         }
     }
