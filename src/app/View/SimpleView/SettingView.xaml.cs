@@ -143,7 +143,11 @@ namespace WpfApp.View.SimpleView
         {
             if (e.Key != Key.NumPad0 && e.Key != Key.NumPad1 && e.Key != Key.NumPad2 && e.Key != Key.NumPad3 && e.Key != Key.NumPad4 &&
                 e.Key != Key.NumPad5 && e.Key != Key.NumPad6 && e.Key != Key.NumPad7 && e.Key != Key.NumPad8 && e.Key != Key.NumPad9 &&
-                e.Key != Key.Decimal && e.Key != Key.Back)
+                e.Key != Key.Decimal && e.Key != Key.Back &&
+                e.Key != Key.D0 && e.Key != Key.D1 && e.Key != Key.D2 && e.Key != Key.D3 && e.Key != Key.D4 &&
+                e.Key != Key.D5 && e.Key != Key.D6 && e.Key != Key.D7 && e.Key != Key.D8 && e.Key != Key.D9 &&
+                e.Key != Key.OemPeriod && e.Key != Key.Tab && e.Key != Key.Delete &&
+                e.Key != Key.Left && e.Key != Key.Right && e.Key != Key.Up && e.Key != Key.Down)
             {
                 e.Handled = true;
             }
@@ -567,7 +571,6 @@ namespace WpfApp.View.SimpleView
 
             network_setup_cmd_payload pp = new network_setup_cmd_payload(0);
             pp.net_type = (byte)(isMonitor ? 0 : 1);
-            pp.net_type = 0;
             pp.dhcp = Convert.ToByte((isMonitor ? rad_auto.IsChecked.Value : rad_dante_auto.IsChecked.Value) ? 1 : 0);
 
             string[] ip_s = isMonitor ? txt_ip.Text.Trim().ToString().Split('.') : txt_dante_ip.Text.Trim().ToString().Split('.');
