@@ -113,7 +113,6 @@ namespace WpfApp.View.SimpleView
             get { return _OutputViewData; }
             set
             {
-                _OutputViewData = value;
                 if (_OutputViewData != null)
                 {
                     _OutputViewData.ChanGain.PropertyChanged -= ChanGain_PropertyChanged;
@@ -123,7 +122,11 @@ namespace WpfApp.View.SimpleView
                     _OutputViewData.RMSLimit.PropertyChanged -= RMSLimit_PropertyChanged;
                     _OutputViewData.PeakLimit.PropertyChanged -= PeakLimit_PropertyChanged;
                     _OutputViewData.Clip.PropertyChanged -= Clip_PropertyChanged;
+                }
 
+                _OutputViewData = value;
+                if (_OutputViewData != null)
+                {
                     slider_gain.Maximum = _OutputViewData.ChanGain.max;
                     slider_gain.Minimum = _OutputViewData.ChanGain.min;
                     slider_gain.Value = _OutputViewData.ChanGain.Value;
