@@ -21,6 +21,7 @@ namespace WpfApp.View.SimpleView
             XoverParam.SetParamValue(xoverViewData.XoverParam);
             LimParam.SetParamValue(xoverViewData.LimParam);
             DelayParam.SetParamValue(xoverViewData.DelayParam);
+            InvertValue.Value = xoverViewData.InvertValue.Value;
         }
 
         public override object Clone()
@@ -30,6 +31,7 @@ namespace WpfApp.View.SimpleView
                 XoverParam = (XOVER)XoverParam.Clone(),
                 LimParam = (Limiter)LimParam.Clone(),
                 DelayParam = (Delay)DelayParam.Clone(),
+                InvertValue = new NotifyValue<bool>() { Value = InvertValue.Value },
                 ChanNumber = ChanNumber
             };
         }
