@@ -176,7 +176,6 @@ namespace WpfApp.View.SimpleView
             get { return _InputViewData; }
             set
             {
-                _InputViewData = value;
                 if (_InputViewData != null)
                 {
                     _InputViewData.ChanGain.PropertyChanged -= ChanGain_PropertyChanged;
@@ -185,6 +184,10 @@ namespace WpfApp.View.SimpleView
                     _InputViewData.MeterValue.PropertyChanged -= MeterValue_PropertyChanged;
                     _InputViewData.CompState.PropertyChanged -= CompState_PropertyChanged;
                     _InputViewData.Clip.PropertyChanged -= Clip_PropertyChanged;
+                }
+                _InputViewData = value;
+                if (_InputViewData != null)
+                {
                     slider_gain.Maximum = _InputViewData.ChanGain.max;
                     slider_gain.Minimum = _InputViewData.ChanGain.min;
                     slider_gain.Value = _InputViewData.ChanGain.Value;
