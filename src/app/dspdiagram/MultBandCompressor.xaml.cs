@@ -583,7 +583,7 @@ namespace WpfApp.Dspdiagram
                 oct = HighOct;
                 pass = 1;
 
-                float[,] sxt = new float[4, 6];
+                float[,] sxt = new float[5, 6];
                 short st;
 
                 st = (short)freqz_xover(type, pass, HighFreq / 10, Sample_rate, freq, high, N, sxt, oct);
@@ -603,7 +603,7 @@ namespace WpfApp.Dspdiagram
                 oct = MidHighOct;
                 pass = 2;
 
-                float[,] sxm = new float[4, 6];
+                float[,] sxm = new float[5, 6];
                 short sm;
 
                 sm = (short)freqz_xover(type, pass, MidHighFreq / 10, Sample_rate, freq, midhigh, N, sxm, oct);
@@ -623,7 +623,7 @@ namespace WpfApp.Dspdiagram
                 oct = LowOct;
                 pass = 2;
 
-                float[,] sxl = new float[4, 6];
+                float[,] sxl = new float[5, 6];
                 short sl;
 
                 sl = (short)freqz_xover(type, pass, LowFreq / 10, Sample_rate, freq, low, N, sxl, oct);
@@ -643,7 +643,7 @@ namespace WpfApp.Dspdiagram
                 oct = MidLowOct;
                 pass = 1;
 
-                float[,] sxlm = new float[4, 6];//0, 1, 2 // a0, a1, a2     //3, 4, 5 //
+                float[,] sxlm = new float[5, 6];//0, 1, 2 // a0, a1, a2     //3, 4, 5 //
                 short slm;
 
                 slm = (short)freqz_xover(type, pass, MidLowFreq / 10, Sample_rate, freq, midlow, N, sxlm, oct);
