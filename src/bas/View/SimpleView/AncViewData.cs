@@ -57,6 +57,7 @@ namespace WpfApp.View.SimpleView
             viewData.AutoMixerSplRouter = (Router) AutoMixerSplRouter.Clone();
             viewData.MixerValues = InitCloneData(MixerValues);
             viewData.MixerGains = InitCloneData(MixerGains);
+            viewData.OutputMixerValues = InitCloneData(OutputMixerValues);
             viewData.Paste(this);
             return viewData;
         }
