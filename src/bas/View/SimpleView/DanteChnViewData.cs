@@ -27,7 +27,7 @@ namespace WpfApp.View.SimpleView
 
         public override object Clone()
         {
-            var viewData = new AllMixerViewData();
+            var viewData = (DanteChnViewData)MemberwiseClone();
             return viewData;
         }
     }
