@@ -53,7 +53,7 @@ namespace WpfApp.View.SimpleView
             viewData.AutoMixerDuckerRouter = (Router) AutoMixerDuckerRouter.Clone();
             viewData.MixerValues =InitCloneData(MixerValues);
             viewData.MixerGains = InitCloneData(MixerGains);
-            viewData.OutputMixerValues = OutputMixerValues;
+            viewData.OutputMixerValues = InitCloneData(OutputMixerValues);
             viewData.Paste(this);
             return viewData;
         }
