@@ -28,6 +28,19 @@ namespace WpfApp.CustomControls
             this.chk_mute.Unchecked += Chk_mute_Checked;
             DevManager.NetworkNameEventHandle -= DevManager_NetworkNameEventHandle;
             DevManager.NetworkNameEventHandle += DevManager_NetworkNameEventHandle;
+            this.Loaded += GroupMode_Loaded;
+            this.Unloaded += GroupMode_Unloaded;
+        }
+
+        private void GroupMode_Loaded(object sender, RoutedEventArgs e)
+        {
+            DevManager.NetworkNameEventHandle -= DevManager_NetworkNameEventHandle;
+            DevManager.NetworkNameEventHandle += DevManager_NetworkNameEventHandle;
+        }
+
+        private void GroupMode_Unloaded(object sender, RoutedEventArgs e)
+        {
+            DevManager.NetworkNameEventHandle -= DevManager_NetworkNameEventHandle;
         }
 
         private void DevManager_NetworkNameEventHandle(object sender, EventArgs e)
