@@ -37,6 +37,7 @@ namespace WpfApp.CustomControls
         public LinkParameter _LinkParameter;
         private int _ChnIndex;
         private CompressViewData _CompressViewData;
+        private bool _IsSettingRange;
         #endregion
 
         #region 构造函数
@@ -234,7 +235,7 @@ namespace WpfApp.CustomControls
         private void ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             Slider slider = (Slider)sender;
-            if (CompressViewData != null)
+            if (CompressViewData != null && !_IsSettingRange)
             {
                 if (slider == slider_attack)
                 {
@@ -342,6 +343,7 @@ namespace WpfApp.CustomControls
                     pro_dr.Maximum = _CompressViewData.ComParam.GR.max;
                     pro_dr.Minimum = _CompressViewData.ComParam.GR.min;
                     pro_dr.Value = _CompressViewData.ComParam.GR.Value;
+                    _IsSettingRange = true;
                     slider_attack.Maximum = _CompressViewData.ComParam.CAttack.max;
                     slider_attack.Minimum = _CompressViewData.ComParam.CAttack.min;
                     slider_attack.Value = _CompressViewData.ComParam.CAttack.Value;
@@ -354,6 +356,7 @@ namespace WpfApp.CustomControls
                     slider_thres.Maximum = _CompressViewData.ComParam.CThresHold.max + 220;
                     slider_thres.Minimum = _CompressViewData.ComParam.CThresHold.min + 220;
                     slider_thres.Value = _CompressViewData.ComParam.CThresHold.Value+220;
+                    _IsSettingRange = false;
                 }
             }
         }
