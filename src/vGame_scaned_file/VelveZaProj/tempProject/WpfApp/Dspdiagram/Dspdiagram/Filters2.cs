@@ -467,8 +467,6 @@ namespace WpfApp.Dspdiagram
 
             for (int i = 0; i < N; i++)
             {
-                gain[i] = 20.0 * Math.Log10(gain[i]);
-
                 if (gain[i] < -48.0)
                 {
                     gain[i] = -48.0;
