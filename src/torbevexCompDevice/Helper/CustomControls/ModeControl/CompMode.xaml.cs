@@ -316,17 +316,20 @@ namespace WpfApp.CustomControls
             get => _CompressViewData;
             set
             {
-                _CompressViewData = value;
                 if (_CompressViewData != null)
                 {
-                    //新值
-                    dsp_comp.CompParam = _CompressViewData.ComParam;
                     _CompressViewData.ComParam.GR.PropertyChanged -= GR_PropertyChanged;
                     _CompressViewData.ComParam.CAttack.PropertyChanged -= CAttack_PropertyChanged;
                     _CompressViewData.ComParam.CRatio.PropertyChanged -= CRatio_PropertyChanged;
                     _CompressViewData.ComParam.CDecay.PropertyChanged -= CDecay_PropertyChanged;
                     _CompressViewData.ComParam.CThresHold.PropertyChanged -= CThresHold_PropertyChanged;
                     _CompressViewData.ComParam.Bypass.PropertyChanged -= CBypass_PropertyChanged;
+                }
+                _CompressViewData = value;
+                if (_CompressViewData != null)
+                {
+                    //新值
+                    dsp_comp.CompParam = _CompressViewData.ComParam;
                     _CompressViewData.ComParam.GR.PropertyChanged += GR_PropertyChanged;
                     _CompressViewData.ComParam.CAttack.PropertyChanged += CAttack_PropertyChanged;
                     _CompressViewData.ComParam.CRatio.PropertyChanged += CRatio_PropertyChanged;
