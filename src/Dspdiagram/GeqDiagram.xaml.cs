@@ -120,7 +120,7 @@ namespace WpfApp.Dspdiagram
             set
             {
                 this._gdCurrentEqIndex = value;
-                this.CurrentEQIndexChanged?.Invoke((object)null, (EventArgs)null);
+                this.CurrentEQIndexChanged?.Invoke(null, null);
             }
         }
 

@@ -985,7 +985,7 @@ namespace WpfApp.Dspdiagram
                 }
             }
 
-            g = (float)Math.Pow(10, (double)(float)(g / 20));
+            g = (float)Math.Pow(10, g / 20);
             sos[0, 0] *= (float)g;
             sos[0, 1] *= (float)g;
             sos[0, 2] *= (float)g;

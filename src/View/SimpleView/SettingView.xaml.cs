@@ -160,7 +160,7 @@ namespace WpfApp.View.SimpleView
 
         private string GetValueString(TextBox txt)
         {
-            string str = txt.Text.Trim().ToString();
+            string str = txt.Text.Trim();
             string value = "";
             for (int i = 0; i < str.Length; i++)
             {
@@ -499,7 +499,7 @@ namespace WpfApp.View.SimpleView
             }
 
             IPAddress ip;
-            if (!AddDeviceParameter.IsVaildNetwordAddress(isMonitor?txt_ip.Text.Trim().ToString():txt_dante_ip.Text.Trim().ToString(), out ip))
+            if (!AddDeviceParameter.IsVaildNetwordAddress(isMonitor?txt_ip.Text.Trim():txt_dante_ip.Text.Trim(), out ip))
             {
                 if (isMonitor)
                 {
@@ -547,7 +547,7 @@ namespace WpfApp.View.SimpleView
             }
 
             IPAddress mask;
-            if (!AddDeviceParameter.IsVaildNetwordAddress(isMonitor ? txt_mask.Text.Trim().ToString() : txt_dante_mask.Text.Trim().ToString(), out mask))
+            if (!AddDeviceParameter.IsVaildNetwordAddress(isMonitor ? txt_mask.Text.Trim() : txt_dante_mask.Text.Trim(), out mask))
             {
                 if (isMonitor)
                 {
@@ -558,7 +558,7 @@ namespace WpfApp.View.SimpleView
                 return;
             }
             IPAddress gateway;
-            if (!AddDeviceParameter.IsVaildNetwordAddress(isMonitor ? txt_gateway.Text.Trim().ToString() : txt_dante_gateway.Text.Trim().ToString(), out gateway))
+            if (!AddDeviceParameter.IsVaildNetwordAddress(isMonitor ? txt_gateway.Text.Trim() : txt_dante_gateway.Text.Trim(), out gateway))
             {
                 if (isMonitor)
                 {
@@ -573,9 +573,9 @@ namespace WpfApp.View.SimpleView
             pp.net_type = (byte)(isMonitor ? 0 : 1);
             pp.dhcp = Convert.ToByte((isMonitor ? rad_auto.IsChecked.Value : rad_dante_auto.IsChecked.Value) ? 1 : 0);
 
-            string[] ip_s = isMonitor ? txt_ip.Text.Trim().ToString().Split('.') : txt_dante_ip.Text.Trim().ToString().Split('.');
-            string[] mask_s = isMonitor? txt_mask.Text.Trim().ToString().Split('.'): txt_dante_mask.Text.Trim().ToString().Split('.');
-            string[] gateway_s = isMonitor ? txt_gateway.Text.Trim().ToString().Split('.') : txt_dante_gateway.Text.Trim().ToString().Split('.');
+            string[] ip_s = isMonitor ? txt_ip.Text.Trim().Split('.') : txt_dante_ip.Text.Trim().Split('.');
+            string[] mask_s = isMonitor? txt_mask.Text.Trim().Split('.'): txt_dante_mask.Text.Trim().Split('.');
+            string[] gateway_s = isMonitor ? txt_gateway.Text.Trim().Split('.') : txt_dante_gateway.Text.Trim().Split('.');
             for (int i = 0; i < 4; i++)
             {
                 pp.ip[i] = Convert.ToByte(ip_s[i]);
