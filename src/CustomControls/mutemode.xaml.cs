@@ -112,8 +112,8 @@ namespace WpfApp.CustomControls
                     _MainViewModel.PropertyChanged -= MainViewModel_PropertyChanged;
                     _MainViewModel.PropertyChanged += MainViewModel_PropertyChanged;
                     lbl_device.Content = _MainViewModel.DeviceName + "-" + (_MainViewModel.ConnectFormat == HelpParamter.ParamteEnum.ConnectFormat.UDP ? _MainViewModel.DeviceIP.ToString() : "USB");
+                    GetMute();
                 }
-                GetMute();
             }
         }
 

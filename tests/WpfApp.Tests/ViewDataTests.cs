@@ -77,5 +77,12 @@ namespace WpfApp.Tests
             Assert.Equal(2, data.HighLowXover.LowCorner.Freq.Index);
             Assert.Equal(2, data.PeakLimts[0].LThresHold.Index);
         }
+
+        [Fact]
+        public void ChannelClonesKeepTheirChannelWithoutAMeterValue()
+        {
+            Assert.Equal(2, ((InputViewLData)new InputViewLData { ChanNumber = 2 }.Clone()).ChanNumber);
+            Assert.Equal(3, ((DanteInViewData)new DanteInViewData { ChanNumber = 3 }.Clone()).ChanNumber);
+        }
     }
 }

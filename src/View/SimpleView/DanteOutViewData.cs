@@ -65,8 +65,8 @@ namespace WpfApp.View.SimpleView
             if (MeterValue != null)
             {
                 viewData.Paste(this);
-                viewData.ChanNumber = ChanNumber;
             }
+            viewData.ChanNumber = ChanNumber;
             if (ChanGain != null)
             {
                 viewData.ChanGain = ChanGain.Clone() as NotifyValue<int>;

@@ -60,8 +60,8 @@ namespace WpfApp.View.SimpleView
             if (MeterValue!=null)
             {
                 viewData.MeterValue = MeterValue.Clone() as NotifyValue<float>;
-                viewData.ChanNumber = ChanNumber;
             }
+            viewData.ChanNumber = ChanNumber;
             viewData.IsPreMeter = IsPreMeter.Clone() as NotifyValue<bool>;
             if (ChanGain!=null)
             {

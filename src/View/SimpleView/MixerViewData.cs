@@ -51,8 +51,8 @@ namespace WpfApp.View.SimpleView
             if (MeterValue != null)
             {
                 mixerViewData.MeterValue = MeterValue.Clone() as NotifyValue<float>;
-                mixerViewData.ChanNumber = ChanNumber;
             }
+            mixerViewData.ChanNumber = ChanNumber;
 
             mixerViewData.IsPreMeter = IsPreMeter.Clone() as NotifyValue<bool>;
             if (ChanGain != null)

@@ -74,8 +74,8 @@ namespace WpfApp.View.SimpleView
             if (MeterValue != null)
             {
                 ret.Paste(this);
-                ret.ChanNumber = ChanNumber;
             }
+            ret.ChanNumber = ChanNumber;
 
             if (ChanGain != null)
             {

@@ -38,6 +38,7 @@ namespace WpfApp.View.SimpleView
         GroupParameter _GroupParameter;
         List<RadioButton> radioButtons;
         int Chnindex = 0;
+        bool _settingCombox;
         XoverViewData currxoverViewData;
         public event System.EventHandler GetFirFile;
         public event System.EventHandler DownLoadXoverFir;
@@ -339,10 +340,6 @@ namespace WpfApp.View.SimpleView
                             }
                         }
                     }
-                    else
-                    {
-                        return;
-                    }
                 }
                 txt_delay.Value = slider.Value;
                 if (!CurrxoverViewData.DelayParam.USec.Value.Equals(Convert.ToUInt16(slider.Value)))
@@ -589,10 +586,6 @@ namespace WpfApp.View.SimpleView
                             }
                         }
                     }
-                    else
-                    {
-                        return;
-                    }
                 }
                 txt_delay.Value = slider.Value;
                 if (!TickCountOut())
@@ -648,21 +641,25 @@ namespace WpfApp.View.SimpleView
 
         private void Cbox_HType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (_settingCombox) return;
             CurrxoverViewData.XoverParam.HighCorner.FType.Value = cbox_HType.SelectedIndex;
         }
 
         private void Cbox_LType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (_settingCombox) return;
             CurrxoverViewData.XoverParam.LowCorner.FType.Value = cbox_LType.SelectedIndex;
         }
 
         private void Cbox_HSlope_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (_settingCombox) return;
             CurrxoverViewData.XoverParam.HighCorner.FOrder.Value = cbox_HSolpe.SelectedIndex * 2 + 1;
         }
 
         private void Cbox_LSlope_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (_settingCombox) return;
             CurrxoverViewData.XoverParam.LowCorner.FOrder.Value = cbox_LSolpe.SelectedIndex * 2 + 1;
         }
         private void Btn_fir_close_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -1086,6 +1083,7 @@ namespace WpfApp.View.SimpleView
 
         private void SetCombox()
         {
+            _settingCombox = true;
             this.slider_peak_decay.Value = CurrxoverViewData.LimParam.LRelease.Value;
             this.slider_peak_thres.Value = CurrxoverViewData.LimParam.LThresHold.Value;
             this.slider_rms_attack.Value = CurrxoverViewData.LimParam.RMSAttack.Value;
@@ -1116,7 +1114,7 @@ namespace WpfApp.View.SimpleView
                 this.cbox_LType.SelectedIndex = CurrxoverViewData.XoverParam.LowCorner.FType.Value;
                 this.cbox_LSolpe.SelectedIndex = (CurrxoverViewData.XoverParam.LowCorner.FOrder.Value - 1) / 2;
             }
-           
+            _settingCombox = false;
         }
 
         private void Rad_Freq_Checked(object sender, RoutedEventArgs e)
@@ -1276,8 +1274,7 @@ namespace WpfApp.View.SimpleView
                 {
                     txtdata = txtdata.Replace("\n", ",");
                 }
-                fir_data = txtdata.Split(',');
-                ArrayList arrayList = new ArrayList(fir_data);
+                ArrayList arrayList = new ArrayList(txtdata.Split(','));
                 for (int i = arrayList.Count - 1; i >= 0; i--)
                 {
                     if (string.IsNullOrEmpty((string)arrayList[i]))
@@ -1294,8 +1291,8 @@ namespace WpfApp.View.SimpleView
                     MsgBoxHelper.ShowDialog(LanguageConfig.tip[LanguageConfig.LangCode], LanguageConfig.FirDataError[LanguageConfig.LangCode], true);
                     return;
                 }
-                fir_data = ReplaceArray;
-                for (int i = 0; i < fir_data.Length; i++)
+                string[] import_data = new string[ReplaceArray.Length];
+                for (int i = 0; i < import_data.Length; i++)
                 {
                     double ref_value = 0.0;
                     if (!double.TryParse(ReplaceArray[i], out ref_value))
@@ -1305,13 +1302,14 @@ namespace WpfApp.View.SimpleView
                     }
                     if (i < ReplaceArray.Length)
                     {
-                        fir_data[i] = ReplaceArray[i];
+                        import_data[i] = ReplaceArray[i];
                     }
                     else
                     {
-                        fir_data[i] = "0";
+                        import_data[i] = "0";
                     }
                 }
+                fir_data = import_data;
                 FirFileName = openFileDialog.SafeFileName;
                 firImpulse1.PonitList = fir_data;
                 firMagnitude1.PonitList = fir_data;
